@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[AddComponentMenu("EZ GUI/Controls/CYREVIO Scroll List")]
+public class CYREVIO_ScrollList : UIScrollList
+{
+	public bool NoTouch{ get{ return noTouch; } }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class DemoLock : MonoBehaviour
+{
+	void Awake ()
+	{
+		if( !Common.ModeDemo )
+		{
+			transform.parent = null;
+		}
+	}
+}

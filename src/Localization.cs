@@ -1,0 +1,86 @@
+public static class Localization{
+    public enum Lang{ En }
+    public enum Id{
+        DeadPlayer,
+        DestroyedDiamond,
+        CutRope,
+        TrapActivated,
+        DiamondCatched,
+        NoSaphir,
+        OneSaphir,
+        TwoSaphirs,
+        ThreeSaphirs,
+        CatchDiamond,
+        TouchScreen,
+        TutoGravity,
+        TutoTimer,
+        TutoUp,
+        Pause,
+        UnlockSecond,
+        UnlockThird,
+        UnlockFourth,
+        UnlockFifth,
+        Room,
+        NamePyramid,
+        NameAztec,
+        UnlockAztec,
+        NamePirate,
+        UnlockPirate,
+        TutoSpikes,
+        TutoSwitch,
+        TutoBall,
+        TutoSpears,
+        TutoEat,
+        TutoSwitchs,
+        TutoWind,
+        TutoOrderedSwitchs,
+        TutoGhost,
+        TutoWaterfall,
+        ScoresUnavailable
+    }
+
+    static Lang _currentLang = Lang.En;
+
+    static string[,] _texts = new string[,] {
+        {"ROPE ACCIDENT"},
+        {"DIAMOND DESTROYED"},
+        {"ROPE ACCIDENT"},
+        {"Trap activated"},
+        {"Go Back !"},
+        {"NOT BAD !"},
+        {"GOOD !"},
+        {"EXCELLENT !"},
+        {"PERFECT !"},
+        {"Catch the diamond"},
+        {"Touch the screen to start"},
+        {"Tilt the phone to orientate yourself"},
+        {"Traps are triggered at the end of the timer"},
+        {"HOLD your finger to go up"},
+        {"PAUSE"},
+        {"Second level Pack Unlocked !"},
+        {"Third level Pack Unlocked !"},
+        {"Fourth level Pack Unlocked !"},
+        {"Fifth level Pack Unlocked !"},
+        {"ROOM"},
+        {"LOST PYRAMID"},
+        {"AZTEC TEMPLE"},
+        {"Aztec Temple Expedition Unlocked !"},
+        {"PIRATES'CAVE"},
+        {"Pirates' Cave Expedition Unlocked !"},
+        {"Avoid the spikes !"},
+        {"Use your rope to trigger the switch"},
+        {"Watch out for the ball ! It stings !"},
+        {"Be careful ! The spears move !"},
+        {"Stay away from that creature. It eats Sapphires !"},
+        {"All the switches have to be triggered"},
+        {"The wind pushes you"},
+        {"Trigger the switches in the right order"},
+        {"Don't touch the ghosts ! They're scary !"},
+        {"The waterfalls force you to go down quickly"},
+        {"Game Center unavailable"}
+    };
+
+    public static string Text(Id id_){
+        return _texts[(int)id_, (int)_currentLang];
+    }
+}
