@@ -198,6 +198,13 @@ public static class Common {
         }
     }
 
+    public static void Save(string exit)
+    {
+        string key = Application.loadedLevelName + "_" + exit;
+        PlayerPrefs.SetInt(key, PlayerPrefs.GetInt(key) + 1);
+        PlayerPrefs.Flush();
+    }
+
     public static Vector3 CalculateThirdPoint(Vector3 P0, Vector3 P2)
     {
         Vector3 P1 = (P0 + P2) / 2 - P0;
