@@ -1,0 +1,524 @@
+// The host's scenes: the shared prefabs and the objects of each scene, with the fields the game's
+// scripts read. Art is blank; sizes and places are chosen so that every job can be played.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Scenes
+{
+	public const string Level1 = "U01_T00_L001p", Level2 = "U01_T00_L002p";
+	static GameObject globalController, text, timer, saphir, diamond, piece, fx, loadingScreen, blackScreen;
+	static GameObject[] intros;
+	static GameObject tutoText, upTuto, plainTuto;
+
+	/// <summary>A fresh engine with the prefabs made and the scenes listed, not yet loaded.</summary>
+	public static void Setup(string dataFolder)
+	{
+		Host.Reset(dataFolder);
+		Host.MakeAssets(MakePrefabs);
+		Host.AddScene("Menu", BuildMenu);
+		Host.AddScene("Menu_Pause", BuildMenuPause);
+		Host.AddScene(Level1, () => BuildLevel(true));
+		Host.AddScene(Level2, () => BuildLevel(false));
+	}
+
+	// ---------- helpers ----------
+
+	static GameObject Obj(string name, GameObject parent = null, float x = 0, float y = 0, string tag = null)
+	{
+		GameObject go = new GameObject(name);
+		if (tag != null) go.tag = tag;
+		if (parent != null) go.transform.parent = parent.transform;
+		go.transform.position = new Vector3(x, y, 0);
+		return go;
+	}
+
+	static T Add<T>(GameObject go, params object[] fields) where T : Component
+	{
+		T c = go.AddComponent<T>();
+		for (int i = 0; i + 1 < fields.Length; i += 2) Host.Set(c, (string)fields[i], fields[i + 1]);
+		return c;
+	}
+
+	static AudioClip Clip(float length = 1f) { return new AudioClip { length = length }; }
+	static AudioSource Sound(GameObject go, float length = 1f) { return Add<AudioSource>(go, "clip", Clip(length)); }
+
+	static BoxCollider Box(GameObject go, float w, float h, bool trigger = false)
+	{
+		return Add<BoxCollider>(go, "size", new Vector3(w, h, 1), "isTrigger", trigger);
+	}
+
+	static GameObject Solid(string name, string tag, float x, float y, float w, float h, GameObject parent = null)
+	{
+		GameObject go = Obj(name, parent, x, y, tag);
+		Box(go, w, h);
+		Add<MeshRenderer>(go);
+		return go;
+	}
+
+	static SpriteText Label(string name, GameObject parent, string value = "")
+	{
+		return Add<SpriteText>(Obj(name, parent), "text", value);
+	}
+
+	static UIPanel Panel(string name, GameObject parent)
+	{
+		return Add<UIPanel>(Obj(name, parent));
+	}
+
+	static T Button<T>(string name, GameObject parent, MonoBehaviour script, string method, params object[] fields) where T : UIButton
+	{
+		T button = Add<T>(Obj(name, parent), fields);
+		button.scriptWithMethodToInvoke = script;
+		button.methodToInvoke = method ?? "";
+		return button;
+	}
+
+	static GameObject Fx(string name, GameObject parent)
+	{
+		GameObject go = Obj(name, parent);
+		Add<ParticleEmitter>(go);
+		Add<ParticleAnimator>(go);
+		return go;
+	}
+
+	static PackedSprite Sprite(GameObject go, params float[] lengths)
+	{
+		Add<MeshRenderer>(go);
+		return Add<PackedSprite>(go, "animLengths", lengths);
+	}
+
+	// ---------- prefabs ----------
+
+	static void MakePrefabs()
+	{
+		globalController = Obj("GlobalController");
+		Add<UniversPanelsLoader>(globalController);
+
+		text = Obj("Text");
+		Add<MeshRenderer>(text);
+		Add<UIPanel>(text);
+		Label("Label", text);
+
+		timer = Obj("Timer");
+		Add<SpriteText>(timer);
+		Add<MeshRenderer>(timer);
+		Sound(timer);
+
+		fx = Fx("Fx", null);
+
+		saphir = Obj("Saphir", null, 0, 0, "Saphir");
+		Add<SphereCollider>(saphir, "isTrigger", true);
+		Sprite(saphir, 0.5f, 0.5f, 0.5f);
+		Sound(saphir, 0.5f);
+		Add<SaphirCollision>(saphir, "saphirCatchFx", Fx("CatchFx", saphir), "saphirDestroyFx", Fx("DestroyFx", saphir),
+			"destroyingSaphirClip", Clip(0.5f));
+
+		diamond = Obj("Diamond", null, 0, 0, "Diamond");
+		Add<SphereCollider>(diamond, "isTrigger", true);
+		Sprite(diamond, 0.5f, 0.5f, 0.5f);
+		Sound(diamond);
+		Add<DiamondCollision>(diamond, "text", text, "diamondCatchFx", Fx("CatchFx", diamond),
+			"diamondDestroyFx", Fx("DestroyFx", diamond), "DestroyingAudioClip", Clip());
+
+		piece = Obj("Piece", null, 0, 0, "LastRope");
+		piece.layer = 10;
+		piece.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
+		Add<SphereCollider>(piece);
+		Add<Rigidbody>(piece);
+		Add<CharacterJoint>(piece);
+		Add<PieceBehaviour>(piece);
+
+		loadingScreen = Obj("LoadingScreen");
+		Add<LoadingScreenBehaviour>(loadingScreen);
+
+		blackScreen = Obj("BlackScreen");
+		Add<MeshRenderer>(blackScreen);
+		intros = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			intros[i] = Obj("IntroScreenU0" + (i + 1));
+			Host.Set(Sprite(intros[i]), "height", 40f).width = 60f;
+			Add<IntroScreenMovement>(intros[i], "blackScreen", blackScreen, "speed", 20f, "waitTimeAtStart", 1f,
+				"waitTimeAtEnd", 1f, "PanelID", 2 + i, "direction", (IntroScreenMovement.DIRECTION)i);
+		}
+
+		tutoText = Obj("Tuto");
+		Label("Label", tutoText);
+		upTuto = Obj("UpTuto");
+		Label("Label", upTuto);
+		Sprite(Obj("Finger", upTuto), 1f);
+		plainTuto = Obj("DiamondTuto");
+		Add<UIPanel>(plainTuto);
+	}
+
+	// ---------- menu ----------
+
+	static SoundManager Sounds()
+	{
+		GameObject go = Obj("SoundManager");
+		return Add<SoundManager>(go, "click", Sound(Obj("Click", go)), "cine", Sound(Obj("Cine", go)),
+			"back", Sound(Obj("Back", go)), "pause", Sound(Obj("Pause", go)), "crushedObject", Sound(Obj("Crushed", go)));
+	}
+
+	static void Back(GameObject panel, MenuBehaviour menu, string to)
+	{
+		Button<UIBtnChangePanel>("Button_Back", panel.gameObject, menu, null, "panel", to);
+	}
+
+	static void BuildMenu()
+	{
+		GameObject camera = Obj("Main Camera", null, 0, 0, "MainCamera");
+		Add<Camera>(camera);
+		CameraAssigner assigner = Add<CameraAssigner>(camera);
+		UIManager ui = Add<UIManager>(Obj("UI Manager"));
+		SoundManager sound = Sounds();
+		GameObject menuObject = Obj("MenuBehaviour");
+		Sound(menuObject);
+		MenuBehaviour menu = Add<MenuBehaviour>(menuObject);
+		GameObject manager = Obj("Menu Manager");
+		UIPanelManager panels = Add<UIPanelManager>(manager);
+
+		GameObject first = Panel("FirstPanel", manager).gameObject;
+		List<UIStateToggleBtn> toggles = new List<UIStateToggleBtn>();
+		toggles.Add(Button<UIStateToggleBtn>("Sounds", first, menu, "ToggleSounds"));
+		toggles.Add(Button<UIStateToggleBtn>("Music", first, menu, "ToggleMusic"));
+		toggles.Add(Button<UIStateToggleBtn>("UnlockAll", first, menu, "ToggleUnlock"));
+		Button<UIButton>("U01", first, menu, "ClickOnU01");
+		Button<UIButton>("UPT", first, menu, "ClickOnUPT");
+		Button<UIButton>("Leaderboard", first, menu, "ShowLeaderboard");
+		Button<UIButton>("ClearSaves", first, menu, "ClearSaves");
+		Button<UIBtnChangePanel>("Quit", first, menu, "Quit", "panel", "FirstPanel");
+		Button<UIButton>("Facebook", first, menu, "OpenWebPageF");
+		Button<UIButton>("Twitter", first, menu, "OpenWebPageT");
+		Button<UIButton>("Website", first, menu, "OpenWebPageO");
+		Button<UIButton>("Rate", first, menu, "OpenWebPageA");
+
+		GameObject univers = Panel("Univers", manager).gameObject;
+		TotalSaphirCounter total = Add<TotalSaphirCounter>(Obj("TotalSaphirs", univers), "globalCounter", true);
+		Add<SpriteText>(total.gameObject);
+		GameObject scroller = Obj("UniversScroller", univers);
+		Add<UIScrollList>(scroller);
+		for (int i = 1; i <= 3; i++)
+		{
+			UIListButton button = Button<UIListButton>("U0" + i, scroller, menu, "ClickOnU0" + i);
+			UIPanel lockPanel = Panel("Lock", button.gameObject);
+			Label("Count", lockPanel.gameObject);
+			GameObject counter = Obj("Counter", button.gameObject);
+			Add<TotalSaphirCounter>(counter);
+			Add<SpriteText>(counter);
+			Add<UniversActivator>(button.gameObject, "saphirNumberToUnlock", (i - 1) * 6, "globalSaphirsCounter", total, "panel", lockPanel);
+		}
+		Back(univers, menu, "FirstPanel");
+
+		UIPanel[] universPanels = new UIPanel[3];
+		UIBtnLoadScene[] firstLevels = new UIBtnLoadScene[3];
+		for (int i = 1; i <= 3; i++)
+		{
+			universPanels[i - 1] = Panel("U0" + i, manager);
+			GameObject list = Obj("LevelScroller", Obj("Content", universPanels[i - 1].gameObject));
+			Add<UIScrollList>(list);
+			GameObject mover = Obj("Mover", list);
+			GameObject pack = Obj("SceneContainer0" + i + "_01", mover);
+			Add<UIListItemContainer>(pack);
+			firstLevels[i - 1] = LevelButton("Level1", pack, menu, "U0" + i + "_T00_L001p", "1", null, true);
+			Back(universPanels[i - 1].gameObject, menu, "Univers");
+			if (i > 1) continue;
+			SceneButtonActivator second = LevelButton("Level2", pack, menu, Level2, "2", firstLevels[0].GetComponent<SceneButtonActivator>(), false).GetComponent<SceneButtonActivator>();
+			GameObject pack2 = Obj("SceneContainer01_02", mover);
+			Add<UIListItemContainer>(pack2);
+			GameObject lockObject = Obj("Lock", pack2);
+			Label("Count", lockObject);
+			SceneButtonActivator third = LevelButton("Level3", pack2, menu, "U01_T01_L003p", "3", second, false).GetComponent<SceneButtonActivator>();
+			Add<LockDeactivator>(lockObject, "nextButton", third, "saphirNumberToUnlock", 3, "panel", Add<UIPanel>(lockObject));
+		}
+
+		GameObject upt = Panel("UPT", manager).gameObject;
+		Back(upt, menu, "Univers");
+		Back(Panel("DemoPanel", manager).gameObject, menu, "FirstPanel");
+		UnlockPanel(manager, menu);
+
+		GameObject demo = Panel("FirstPanelDemo", null).gameObject;
+		Button<UIButton>("U01", demo, menu, "ClickOnU01");
+		demo.active = false;
+		UIPanel black = Panel("BlackPanel", null);
+		black.gameObject.active = false;
+		GameObject background = Obj("BackgroundMenu");
+		Add<Animation>(background);
+		GameObject printed = Obj("PrintedText");
+		Add<TextMesh>(printed);
+		Add<MeshRenderer>(printed);
+
+		Host.Set(menu, "globalController", globalController);
+		Host.Set(menu, "panelManager", panels);
+		Host.Set(menu, "PanelU01", universPanels[0]);
+		Host.Set(menu, "PanelU02", universPanels[1]);
+		Host.Set(menu, "PanelU03", universPanels[2]);
+		Host.Set(menu, "introScreenU01", intros[0]);
+		Host.Set(menu, "introScreenU02", intros[1]);
+		Host.Set(menu, "introScreenU03", intros[2]);
+		Host.Set(menu, "firstLevelU01", firstLevels[0]);
+		Host.Set(menu, "firstLevelU02", firstLevels[1]);
+		Host.Set(menu, "firstLevelU03", firstLevels[2]);
+		Host.Set(menu, "text", printed);
+		Host.Set(menu, "loadingScreen", loadingScreen);
+		Host.Set(menu, "backgroundMenu", background);
+		Host.Set(menu, "blackPanel", black);
+		Host.Set(menu, "soundManager", sound);
+		Host.Set(menu, "firstPanelDemo", demo);
+		Host.Set(menu, "firstPanel", first);
+		Host.Set(assigner, "panelButtons", manager.GetComponentsInChildren<UIBtnChangePanel>());
+		Host.Set(assigner, "stateButtons", toggles.ToArray());
+		Host.Set(assigner, "actionButtons", new UIActionBtn[0]);
+		Host.Set(assigner, "manager", ui);
+	}
+
+	static UIBtnLoadScene LevelButton(string name, GameObject pack, MenuBehaviour menu, string scene, string number, SceneButtonActivator last, bool firstButton)
+	{
+		UIBtnLoadScene button = Button<UIBtnLoadScene>(name, pack, menu, "Loading", "scene", scene);
+		Label("Number", button.gameObject, number);
+		Add<SceneButtonActivator>(button.gameObject, "lastButton", last, "firstButton", firstButton, "diamond", diamond, "saphir", saphir);
+		return button;
+	}
+
+	static void UnlockPanel(GameObject manager, MenuBehaviour menu)
+	{
+		GameObject unlock = Panel("UnlockPanel", manager).gameObject;
+		Label("UnlockText", unlock);
+		Button<UIButton>("OK", unlock, menu, "UnlockOk");
+	}
+
+	// ---------- pause screens, loaded with every level ----------
+
+	static void BuildMenuPause()
+	{
+		GameObject menuObject = Obj("MenuBehaviour");
+		Sound(menuObject);
+		MenuBehaviour menu = Add<MenuBehaviour>(menuObject);
+		SoundManager sound = Sounds();
+		GameObject manager = Obj("Pause Manager");
+		UIPanelManager panels = Add<UIPanelManager>(manager, "initialPanel", "ButtonPause");
+
+		GameObject buttons = Panel("ButtonPause", manager).gameObject;
+		Button<UIStateToggleBtn>("PauseButton", buttons, menu, "Pause").tag = "PauseButton";
+		Button<UIButton>("TouchScreen", buttons, menu, "TouchScreen").tag = "TouchScreen";
+
+		GameObject pause = Panel("Pause", manager).gameObject;
+		Label("PauseText", pause);
+		Button<UIButton>("Resume", pause, menu, "Pause");
+		LevelExits(pause, menu);
+		Add<NextActivator>(Button<UIActionBtn>("Next", pause, menu, "LoadNextLevel").gameObject);
+		Button<UIButton>("MainMenu", pause, menu, "LoadMainMenu");
+
+		GameObject win = Panel("Win", manager).gameObject;
+		Label("SaphirNumberText", win);
+		for (int i = 1; i <= 3; i++) Sprite(Obj("Saphir" + i, win), 0.5f, 0.5f);
+		Add<NextActivator>(Button<UIActionBtn>("Next", win, menu, "LoadNextLevel").gameObject);
+		LevelExits(win, menu);
+
+		foreach (string failed in new[] { "FailedLevelRope", "FailedLevelDiamond" })
+		{
+			GameObject panel = Panel(failed, manager).gameObject;
+			Label("FailedLevelText", panel);
+			LevelExits(panel, menu);
+		}
+		GameObject confirm = Panel("RunAwayConfirm", manager).gameObject;
+		Button<UIButton>("Yes", confirm, menu, "RunAway");
+		Button<UIButton>("No", confirm, menu, "CancelRunAway");
+		UnlockPanel(manager, menu);
+
+		Host.Set(menu, "globalController", globalController);
+		Host.Set(menu, "panelManager", panels);
+		Host.Set(menu, "soundManager", sound);
+		Host.Set(menu, "loadingScreen", loadingScreen);
+		Host.Set(menu, "endGroupLevels", new[] { Level2, "U01_T01_L003p" });
+		Host.Set(menu, "endUniversLevels", new[] { "U01_T04_L045p" });
+		Host.Set(menu, "text", text);
+	}
+
+	static void LevelExits(GameObject panel, MenuBehaviour menu)
+	{
+		Button<UIButton>("Retry", panel, menu, "Retry");
+		Button<UIBtnChangePanel>("RunAway", panel, menu, null, "panel", "RunAwayConfirm");
+	}
+
+	// ---------- levels ----------
+
+	static void BuildLevel(bool tutorial)
+	{
+		GameObject camera = Obj("Main Camera", null, 0, 10, "MainCamera");
+		Add<Camera>(camera);
+		GameObject scripts = Obj("ScriptsManager");
+		Add<ScriptsManager>(scripts, "GlobalController", globalController);
+		Add<SwitchManager>(scripts).enabled = false;
+		Add<PivotsManager>(Obj("PivotsManager"));
+
+		Solid("Ceiling", "Ceiling", 0, 21.5f, 14, 1);
+		GameObject[] walls = new GameObject[2];
+		for (int i = 0; i < 2; i++)
+		{
+			float x = i == 0 ? -6.5f : 6.5f;
+			walls[i] = Obj(i == 0 ? "WallLeft" : "WallRight", null, x, 10.5f);
+			Add<WallMovement>(walls[i], "speedmax", 1f, "distance", 1.5f);
+			Solid("Wall", "Wall", x, 10.5f, 1, 22, walls[i]);
+		}
+		GameObject ground = Obj("GroundParent");
+		Solid("Ground", "Ground", 0, 0.5f, 12, 1, ground);
+		for (int i = 0; i < 3; i++) Spikes("GroundSpikes", -4 + 4 * i, 1.5f, ground);
+		GameObject movement = Obj("GroundMovement");
+		Add<GroundMovement>(movement, "timeBeforeMovement", 1f, "groundTriggerSound", Sound(Obj("Trigger", movement)),
+			"groundMovementSound", Sound(Obj("Moving", movement), 2f), "speedmax", 2f, "positionToReachOnY", 17.5f);
+		GameObject block = Solid("Block", "Object", 3.5f, 12, 2, 1);
+
+		GameObject diamondObject = (GameObject)Object.Instantiate(diamond, new Vector3(0, 4, 0), Quaternion.identity);
+		diamondObject.name = "Diamond";
+		Host.Set(diamondObject.GetComponent<DiamondCollision>(), "speedUpRate", 0.8f);
+		if (tutorial) Host.Set(diamondObject.GetComponent<DiamondCollision>(), "goBackTuto", plainTuto);
+		foreach (float y in new[] { 15f, 10f, 7f }) Place(saphir, "Saphir", 0, y);
+
+		GameObject timerManager = Obj("TimerManager");
+		Add<TimerManager>(timerManager, "timer", timer, "text", text, "VoiceSource", Sound(timerManager),
+			"Clipcatch", Clip(), "ClipTouchScreen", Clip(), "ClipTicTiac", Clip(0.2f),
+			"Clip", new[] { Clip(), Clip(), Clip(), Clip(), Clip(), Clip() });
+
+		GameObject touch = Obj("TouchScreenManager");
+		TouchScreenManager touchManager = Add<TouchScreenManager>(touch, "isTutorialLevel", tutorial,
+			"textTouch", text, "textUniverse", text, "textLevel", text, "textCatch", text);
+		touchManager.enabled = false;
+		if (tutorial)
+			Add<TutorialManager>(Obj("TutorialManager"), "timerText", Hidden("TimerText"), "gyroText", Hidden("GyroText"), "upText", Hidden("UpText"));
+		Host.Set(touchManager, "timerTuto", tutoText);
+		Host.Set(touchManager, "gravityTuto", tutoText);
+		Host.Set(touchManager, "upTuto", upTuto);
+		Host.Set(touchManager, "diamondTuto", plainTuto);
+		Host.Set(touchManager, "highlightPanel", plainTuto);
+		Host.Set(touchManager, "spikesTuto", tutoText);
+
+		Add<GravityController>(Obj("GravityController"));
+		Add<AndroidGravity>(Obj("AndroidGravity"));
+		Add<ScreenRotation>(Obj("ScreenRotation"));
+		Add<ModeManager>(Obj("ModeManager"), "mode", ModeManager.MODE.SwitchMove);
+		Add<WinningGame>(Obj("WinningGame"), "saphir", saphir, "text", text);
+		GameObject music = Obj("MusicManager");
+		Add<MusicManager>(music, "musicSource", Sound(music), "pitch", 1.5f, "Univers1", Clip(60), "levelKind", 1);
+
+		if (!tutorial) Traps(block);
+
+		GameObject rope = Obj("RopeManager");
+		Add<AudioSource>(rope);
+		Add<LineRenderer>(rope);
+		Add<RopeManager>(rope, "ropePiece", piece, "ropeSound", Sound(Obj("RopeSound", rope), 0.3f),
+			"ropeClips", new[] { Clip(0.3f) }, "ropeCutClip", Clip(0.3f), "ropeDestroyFx", fx);
+
+		GameObject player = Obj("Player", null, 0, 19.5f, "Player");
+		player.transform.localScale = new Vector3(0.6f, 0.6f, 0.6f);
+		Add<SphereCollider>(player);
+		Add<Rigidbody>(player, "isKinematic", true, "useGravity", true);
+		Add<CharacterJoint>(player);
+		Sprite(player, 0.5f, 0.5f, 0.5f, 1f, 0.5f, 1f, 0.5f, 1f, 0.5f, 0.5f, 0.3f);
+		Sound(player);
+		GameObject monkey = Obj("Monkey", player);
+		Sound(monkey);
+		Add<PlayerPosition>(player);
+		Add<PlayerBehaviour>(player);
+		Add<PlayerAnimManager>(player, "monkey", monkey, "shatteredScreen", blackScreen, "WinAudioClip", Clip(), "LoseAudioClip", Clip());
+		Add<PlayerFall>(player).enabled = false;
+		Add<PlayerFrightened>(player).enabled = false;
+	}
+
+	static GameObject Hidden(string name)
+	{
+		GameObject go = Obj(name);
+		go.active = false;
+		return go;
+	}
+
+	static GameObject Place(GameObject prefab, string name, float x, float y)
+	{
+		GameObject go = (GameObject)Object.Instantiate(prefab, new Vector3(x, y, 0), Quaternion.identity);
+		go.name = name;
+		return go;
+	}
+
+	static GameObject Spikes(string name, float x, float y, GameObject parent = null)
+	{
+		GameObject go = Obj(name, parent, x, y, "Killer");
+		Box(go, 1, 1, true);
+		Add<MeshRenderer>(go);
+		Add<Killer>(go);
+		return go;
+	}
+
+	// One of each other element, for the second level.
+	static void Traps(GameObject block)
+	{
+		GameObject eaterBlock = Solid("EaterBlock", "Object", -3.5f, 8, 2, 1);
+		GameObject eater = Obj("Eater", null, -3.5f, 8.5f, "Eater");
+		Add<SphereCollider>(eater, "isTrigger", true, "radius", 0.3f);
+		Add<Rigidbody>(eater, "isKinematic", true);
+		Sprite(eater, 0.5f, 0.5f, 0.5f, 0.5f);
+		Sound(eater);
+		Add<EaterBehaviour>(eater, "speedmax", 1f, "speedmaxD", 2f, "aspireFx", Fx("AspireFx", eater), "ieDestroyFx", fx);
+		Add<EaterAnimManager>(eater, "PrepareAudioClip", Clip(), "AspirateAudioClip", Clip(), "SwallowAudioClip", Clip());
+		Place(saphir, "Saphir", -2.2f, 8.6f);
+
+		GameObject path = Obj("GhostPath");
+		Add<iTweenPath>(path, "pathName", "GhostPath", "nodes", new List<Vector3> { new Vector3(3, 3, 0), new Vector3(5, 6, 0), new Vector3(3, 8, 0) });
+		GameObject ghost = Ghost("Ghost", 3, 3);
+		Add<SplineFollower>(ghost, "path", path.GetComponent<iTweenPath>(), "speed", 1f, "speedD", 2f);
+		Host.Set(Ghost("FallingGhost", -5, 18).GetComponent<SpecificGravity>(), "G", 0.5f);
+
+		GameObject pivot = Obj("HotBallPivot", null, 3.5f, 11.5f);
+		GameObject hanging = HotBall("SuspendedHotBall", 3.5f, 10);
+		Add<SuspendedHotBallMovement>(hanging, "pivot", pivot);
+		HotBall("HotBall", 5, 18);
+
+		GameObject spear = Spikes("Spear", -5.5f, 14);
+		spear.tag = "Spear";
+		Add<BackAndForthMovement>(spear, "speed", 2f, "distance", 1f, "speedD", 3f);
+		Spikes("BlockSpikes", 3.5f, 12.7f);
+
+		GameObject door = Solid("Door", "Door", -2, 5, 2, 0.5f);
+		Add<DoorMovement>(door, "speed", 2f, "distance", -2.5f);
+		for (int i = 1; i <= 2; i++)
+		{
+			GameObject button = Obj("Switch" + i, null, i == 1 ? -1 : 1, 13, "Switch");
+			Box(button, 0.6f, 0.6f, true);
+			Add<SwitchCollision>(button, "groupID", 1, "order", i, "objectsToActivate", new[] { door });
+		}
+
+		GameObject wind = Obj("Wind", null, 4, 16, "Wind");
+		Box(wind, 3, 2, true);
+		Add<ParticleEmitter>(wind);
+		Sound(wind);
+		Add<WindBehaviour>(wind, "windForce", new Vector3(-15, 0, 0));
+		GameObject waterfall = Obj("Waterfall", null, -4.5f, 16, "Waterfall");
+		Box(waterfall, 2, 4, true);
+		Add<ParticleEmitter>(waterfall);
+		Sound(waterfall);
+		Add<WaterfallBehaviour>(waterfall);
+		Add<WheelBehaviour>(Obj("Wheel", null, 5, 2, "Wheel"), "speed", 90f);
+	}
+
+	static GameObject Ghost(string name, float x, float y)
+	{
+		GameObject ghost = Obj(name, null, x, y, "Ghost");
+		Add<SphereCollider>(ghost, "isTrigger", true);
+		Add<Rigidbody>(ghost, "useGravity", false);
+		Sprite(ghost);
+		Add<SpecificGravity>(ghost);
+		Add<GhostBehaviour>(ghost, "fearDistance", 1.5f);
+		return ghost;
+	}
+
+	static GameObject HotBall(string name, float x, float y)
+	{
+		GameObject ball = Obj(name, null, x, y, "Hot_Ball");
+		ball.transform.localScale = new Vector3(0.6f, 0.6f, 0.6f);
+		Add<SphereCollider>(ball);
+		Add<Rigidbody>(ball);
+		Add<SpecificGravity>(ball);
+		Add<HotBallCollision>(ball, "ieDestroyFx", fx);
+		Add<MeshRenderer>(ball);
+		return ball;
+	}
+}
