@@ -369,9 +369,9 @@ public static class Scenes
 			"groundMovementSound", Sound(Obj("Moving", movement), 2f), "speedmax", 2f, "positionToReachOnY", 17.5f);
 		GameObject block = Solid("Block", "Object", 3.5f, 12, 2, 1);
 
-		GameObject diamondObject = (GameObject)Object.Instantiate(diamond, new Vector3(0, 4, 0), Quaternion.identity);
+		GameObject diamondObject = (GameObject)Object.Instantiate(diamond, new Vector3(0, 4.5f, 0), Quaternion.identity);
 		diamondObject.name = "Diamond";
-		Host.Set(diamondObject.GetComponent<DiamondCollision>(), "speedUpRate", 0.8f);
+		Host.Set(diamondObject.GetComponent<DiamondCollision>(), "speedUpRate", 1.5f);
 		if (tutorial) Host.Set(diamondObject.GetComponent<DiamondCollision>(), "goBackTuto", plainTuto);
 		foreach (float y in new[] { 15f, 10f, 7f }) Place(saphir, "Saphir", 0, y);
 

@@ -10,13 +10,13 @@ public class ScratchTests : GameTest
 	[Fact]
 	public void Scratch()
 	{
-		Load(0);
-		Tap("U01");
-		for (int i = 0; i < 20; i++)
-		{
-			Wait(0.4f);
-			GameObject intro = Find("IntroScreenU01(Clone)");
-			o.WriteLine(Time.time + " " + (intro ? intro.transform.position.ToString() + Field<bool>(intro.GetComponent<IntroScreenMovement>(), "isReachedPos") + " " + Field<float>(intro.GetComponent<IntroScreenMovement>(), "begenningWaitTime") + " " + Field<float>(intro.GetComponent<IntroScreenMovement>(), "timer")+ " " + Field<float>(intro.GetComponent<IntroScreenMovement>(), "waitTimeAtEnd") + " " + Time.timeSinceLevelLoad : "-") + " " + (Current() ? Current().name : "none"));
-		}
+		Launch(Scenes.Level1);
+		float t0 = Time.time;
+		FallTo(5f);
+		o.WriteLine(Time.time - t0 + " " + PlayerPos + " " + WinningGame.Instance.GetSaphirCaught());
+		ClimbTo(19.6f);
+		o.WriteLine(Time.time - t0 + " " + PlayerPos + " pieces " + RopeManager.pieces.Count + " " + Text("Timer(Clone)"));
+		Wait(0.5f);
+		o.WriteLine(Program.Show());
 	}
 }
