@@ -144,6 +144,7 @@ public static class Scenes
 
 		tutoText = Obj("Tuto");
 		Label("Label", tutoText);
+		Add<TextMovement>(tutoText);
 		upTuto = Obj("UpTuto");
 		Label("Label", upTuto);
 		Sprite(Obj("Finger", upTuto), 1f);
@@ -183,6 +184,7 @@ public static class Scenes
 		toggles.Add(Button<UIStateToggleBtn>("Sounds", first, menu, "ToggleSounds"));
 		toggles.Add(Button<UIStateToggleBtn>("Music", first, menu, "ToggleMusic"));
 		toggles.Add(Button<UIStateToggleBtn>("UnlockAll", first, menu, "ToggleUnlock"));
+		Button<UIBtnChangePanel>("Play", first, menu, null, "panel", "Univers");
 		Button<UIButton>("U01", first, menu, "ClickOnU01");
 		Button<UIButton>("UPT", first, menu, "ClickOnUPT");
 		Button<UIButton>("Leaderboard", first, menu, "ShowLeaderboard");
@@ -226,9 +228,10 @@ public static class Scenes
 			SceneButtonActivator second = LevelButton("Level2", pack, menu, Level2, "2", firstLevels[0].GetComponent<SceneButtonActivator>(), false).GetComponent<SceneButtonActivator>();
 			GameObject pack2 = Obj("SceneContainer01_02", mover);
 			Add<UIListItemContainer>(pack2);
+			Add<DemoLock>(Obj("DemoLock", pack2));
+			SceneButtonActivator third = LevelButton("Level3", pack2, menu, "U01_T01_L003p", "3", second, false).GetComponent<SceneButtonActivator>();
 			GameObject lockObject = Obj("Lock", pack2);
 			Label("Count", lockObject);
-			SceneButtonActivator third = LevelButton("Level3", pack2, menu, "U01_T01_L003p", "3", second, false).GetComponent<SceneButtonActivator>();
 			Add<LockDeactivator>(lockObject, "nextButton", third, "saphirNumberToUnlock", 3, "panel", Add<UIPanel>(lockObject));
 		}
 
@@ -352,7 +355,8 @@ public static class Scenes
 		Add<SwitchManager>(scripts).enabled = false;
 		Add<PivotsManager>(Obj("PivotsManager"));
 
-		Solid("Ceiling", "Ceiling", 0, 21.5f, 14, 1);
+		GameObject room = Obj("Room");
+		Solid("Ceiling", "Ceiling", 0, 21.5f, 14, 1, room);
 		GameObject[] walls = new GameObject[2];
 		for (int i = 0; i < 2; i++)
 		{
@@ -367,7 +371,7 @@ public static class Scenes
 		GameObject movement = Obj("GroundMovement");
 		Add<GroundMovement>(movement, "timeBeforeMovement", 1f, "groundTriggerSound", Sound(Obj("Trigger", movement)),
 			"groundMovementSound", Sound(Obj("Moving", movement), 2f), "speedmax", 2f, "positionToReachOnY", 17.5f);
-		GameObject block = Solid("Block", "Object", 3.5f, 12, 2, 1);
+		GameObject block = Solid("Block", "Object", 3.5f, 12, 2, 1, room);
 
 		GameObject diamondObject = (GameObject)Object.Instantiate(diamond, new Vector3(0, 4.5f, 0), Quaternion.identity);
 		diamondObject.name = "Diamond";
@@ -451,8 +455,9 @@ public static class Scenes
 	// One of each other element, for the second level.
 	static void Traps(GameObject block)
 	{
-		GameObject eaterBlock = Solid("EaterBlock", "Object", -3.5f, 8, 2, 1);
+		GameObject eaterBlock = Solid("EaterBlock", "Object", -3.5f, 8, 2, 1, block.transform.parent.gameObject);
 		GameObject eater = Obj("Eater", null, -3.5f, 8.5f, "Eater");
+		eater.layer = 11;
 		Add<SphereCollider>(eater, "isTrigger", true, "radius", 0.3f);
 		Add<Rigidbody>(eater, "isKinematic", true);
 		Sprite(eater, 0.5f, 0.5f, 0.5f, 0.5f);
@@ -462,8 +467,8 @@ public static class Scenes
 		Place(saphir, "Saphir", -2.2f, 8.6f);
 
 		GameObject path = Obj("GhostPath");
-		Add<iTweenPath>(path, "pathName", "GhostPath", "nodes", new List<Vector3> { new Vector3(3, 3, 0), new Vector3(5, 6, 0), new Vector3(3, 8, 0) });
-		GameObject ghost = Ghost("Ghost", 3, 3);
+		Add<iTweenPath>(path, "pathName", "GhostPath", "nodes", new List<Vector3> { new Vector3(1.5f, 9, 0), new Vector3(2.5f, 12, 0), new Vector3(1.5f, 15, 0) });
+		GameObject ghost = Ghost("Ghost", 1.5f, 9);
 		Add<SplineFollower>(ghost, "path", path.GetComponent<iTweenPath>(), "speed", 1f, "speedD", 2f);
 		Host.Set(Ghost("FallingGhost", -5, 18).GetComponent<SpecificGravity>(), "G", 0.5f);
 
@@ -472,27 +477,28 @@ public static class Scenes
 		Add<SuspendedHotBallMovement>(hanging, "pivot", pivot);
 		HotBall("HotBall", 5, 18);
 
-		GameObject spear = Spikes("Spear", -5.5f, 14);
+		GameObject spear = Spikes("Spear", -2, 17.5f);
 		spear.tag = "Spear";
-		Add<BackAndForthMovement>(spear, "speed", 2f, "distance", 1f, "speedD", 3f);
+		Add<BackAndForthMovement>(spear, "startTime", 4f, "speed", 2f, "distance", 4f, "speedD", 3f, "distanceD", 4f);
 		Spikes("BlockSpikes", 3.5f, 12.7f);
+		Add<KillerActivation>(Spikes("HiddenSpikes", 4.5f, 12.7f), "isActive", false);
 
-		GameObject door = Solid("Door", "Door", -2, 5, 2, 0.5f);
+		GameObject door = Solid("Door", "Door", -2, 5, 2, 0.5f, block.transform.parent.gameObject);
 		Add<DoorMovement>(door, "speed", 2f, "distance", -2.5f);
 		for (int i = 1; i <= 2; i++)
 		{
-			GameObject button = Obj("Switch" + i, null, i == 1 ? -1 : 1, 13, "Switch");
+			GameObject button = Obj("Switch" + i, null, 0, 14 - i, "Switch");
 			Box(button, 0.6f, 0.6f, true);
 			Add<SwitchCollision>(button, "groupID", 1, "order", i, "objectsToActivate", new[] { door });
 		}
 
-		GameObject wind = Obj("Wind", null, 4, 16, "Wind");
+		GameObject wind = Obj("Wind", null, 0, 17, "Wind");
 		Box(wind, 3, 2, true);
 		Add<ParticleEmitter>(wind);
 		Sound(wind);
 		Add<WindBehaviour>(wind, "windForce", new Vector3(-15, 0, 0));
-		GameObject waterfall = Obj("Waterfall", null, -4.5f, 16, "Waterfall");
-		Box(waterfall, 2, 4, true);
+		GameObject waterfall = Obj("Waterfall", null, 0, 10, "Waterfall");
+		Box(waterfall, 2, 1.5f, true);
 		Add<ParticleEmitter>(waterfall);
 		Sound(waterfall);
 		Add<WaterfallBehaviour>(waterfall);
@@ -506,7 +512,7 @@ public static class Scenes
 		Add<Rigidbody>(ghost, "useGravity", false);
 		Sprite(ghost);
 		Add<SpecificGravity>(ghost);
-		Add<GhostBehaviour>(ghost, "fearDistance", 1.5f);
+		Add<GhostBehaviour>(ghost, "fearDistance", 2.5f);
 		return ghost;
 	}
 

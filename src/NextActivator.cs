@@ -4,7 +4,7 @@ public class NextActivator : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-	
+		Activate();
 	}
 	
 	// Update is called once per frame

@@ -19,6 +19,7 @@ public abstract class GameTest : IDisposable
 	public void Dispose()
 	{
 		Common.ModeDemo = false;
+		Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
 		if (Directory.Exists(folder)) Directory.Delete(folder, true);
 	}
 
