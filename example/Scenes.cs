@@ -108,6 +108,7 @@ public static class Scenes
 
 		saphir = Obj("Saphir", null, 0, 0, "Saphir");
 		Add<SphereCollider>(saphir, "isTrigger", true);
+		Add<Rigidbody>(saphir, "isKinematic", true);
 		Sprite(saphir, 0.5f, 0.5f, 0.5f);
 		Sound(saphir, 0.5f);
 		Add<SaphirCollision>(saphir, "saphirCatchFx", Fx("CatchFx", saphir), "saphirDestroyFx", Fx("DestroyFx", saphir),
@@ -115,6 +116,7 @@ public static class Scenes
 
 		diamond = Obj("Diamond", null, 0, 0, "Diamond");
 		Add<SphereCollider>(diamond, "isTrigger", true);
+		Add<Rigidbody>(diamond, "isKinematic", true);
 		Sprite(diamond, 0.5f, 0.5f, 0.5f);
 		Sound(diamond);
 		Add<DiamondCollision>(diamond, "text", text, "diamondCatchFx", Fx("CatchFx", diamond),
@@ -367,11 +369,11 @@ public static class Scenes
 		}
 		GameObject ground = Obj("GroundParent");
 		Solid("Ground", "Ground", 0, 0.5f, 12, 1, ground);
-		for (int i = 0; i < 3; i++) Spikes("GroundSpikes", -4 + 4 * i, 1.5f, ground);
+		for (int i = 0; i < 3; i++) Spikes("GroundSpikes", -4 + 4 * i, 1.4f, ground).GetComponent<BoxCollider>().size = new Vector3(1, 0.8f, 1);
 		GameObject movement = Obj("GroundMovement");
 		Add<GroundMovement>(movement, "timeBeforeMovement", 1f, "groundTriggerSound", Sound(Obj("Trigger", movement)),
 			"groundMovementSound", Sound(Obj("Moving", movement), 2f), "speedmax", 2f, "positionToReachOnY", 17.5f);
-		GameObject block = Solid("Block", "Object", 3.5f, 12, 2, 1, room);
+		GameObject block = Solid("Block", "Object", 1.5f, 12, 2, 1, room);
 
 		GameObject diamondObject = (GameObject)Object.Instantiate(diamond, new Vector3(0, 4.5f, 0), Quaternion.identity);
 		diamondObject.name = "Diamond";
@@ -472,16 +474,17 @@ public static class Scenes
 		Add<SplineFollower>(ghost, "path", path.GetComponent<iTweenPath>(), "speed", 1f, "speedD", 2f);
 		Host.Set(Ghost("FallingGhost", -5, 18).GetComponent<SpecificGravity>(), "G", 0.5f);
 
-		GameObject pivot = Obj("HotBallPivot", null, 3.5f, 11.5f);
-		GameObject hanging = HotBall("SuspendedHotBall", 3.5f, 10);
+		GameObject pivot = Obj("HotBallPivot", null, 1.5f, 11.5f);
+		GameObject hanging = HotBall("SuspendedHotBall", 1.5f, 10);
 		Add<SuspendedHotBallMovement>(hanging, "pivot", pivot);
-		HotBall("HotBall", 5, 18);
+		Place(saphir, "Saphir", 2.6f, 10.5f);
+		Add<SuspendedHotBallMovement>(HotBall("HotBall", 5, 18)).enabled = false;
 
-		GameObject spear = Spikes("Spear", -2, 17.5f);
+		GameObject spear = Spikes("Spear", -3, 17.5f);
 		spear.tag = "Spear";
 		Add<BackAndForthMovement>(spear, "startTime", 4f, "speed", 2f, "distance", 4f, "speedD", 3f, "distanceD", 4f);
-		Spikes("BlockSpikes", 3.5f, 12.7f);
-		Add<KillerActivation>(Spikes("HiddenSpikes", 4.5f, 12.7f), "isActive", false);
+		Spikes("BlockSpikes", 1.5f, 12.7f);
+		Add<KillerActivation>(Spikes("HiddenSpikes", 2.2f, 12.7f), "isActive", false);
 
 		GameObject door = Solid("Door", "Door", -2, 5, 2, 0.5f, block.transform.parent.gameObject);
 		Add<DoorMovement>(door, "speed", 2f, "distance", -2.5f);
@@ -496,7 +499,7 @@ public static class Scenes
 		Box(wind, 3, 2, true);
 		Add<ParticleEmitter>(wind);
 		Sound(wind);
-		Add<WindBehaviour>(wind, "windForce", new Vector3(-15, 0, 0));
+		Add<WindBehaviour>(wind, "windForce", new Vector3(-5, 0, 0));
 		GameObject waterfall = Obj("Waterfall", null, 0, 10, "Waterfall");
 		Box(waterfall, 2, 1.5f, true);
 		Add<ParticleEmitter>(waterfall);

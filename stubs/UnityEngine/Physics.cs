@@ -1,6 +1,7 @@
 // Stand-in for the game engine's physics (UnityEngine): box and sphere colliders with world
 // bounds, overlap queries, rigidbodies moved by velocity and gravity, character joints kept at
-// their first length, and trigger and collision messages. There is no collision response.
+// their first length, trigger and collision messages, and moving spheres pushed back out of the
+// static solids they entered. There is no other collision response.
 using System;
 using System.Collections.Generic;
 
@@ -170,9 +171,34 @@ namespace UnityEngine
 			}
 			for (int iteration = 0; iteration < 12; iteration++)
 				foreach (CharacterJoint j in joints) Solve(j);
+			Contacts();
+			PushOut(before.Keys);
 			foreach (KeyValuePair<Rigidbody, Vector3> pair in before)
 				pair.Key.velocity = (pair.Key.transform.position - pair.Value) / dt * 0.98f;
-			Contacts();
+		}
+
+		// After the messages, a moving sphere is pushed out of the static solids it entered, so
+		// that a rope piece rests on an object instead of passing through it.
+		static void PushOut(IEnumerable<Rigidbody> moving)
+		{
+			List<Collider> solids = Colliders().FindAll(c => !c.isTrigger && c.attachedRigidbody == null);
+			foreach (Rigidbody b in moving)
+			{
+				SphereCollider s = b.gameObject.GetComponent<SphereCollider>();
+				if (!s || s.isTrigger || !s.enabled || !b.Moves) continue;
+				foreach (Collider solid in solids)
+				{
+					Bounds box = solid.bounds;
+					Vector3 c = s.WorldCenter, d = c - box.ClosestPoint(c);
+					float r = s.WorldRadius, m = d.magnitude;
+					if (m >= r) continue;
+					if (m > 1e-5f) { Move(b, d / m * (r - m)); continue; }
+					Vector3 lo = c - box.min, hi = box.max - c;
+					float[] gaps = { lo.x, hi.x, lo.y, hi.y };
+					int k = Array.IndexOf(gaps, Math.Min(Math.Min(lo.x, hi.x), Math.Min(lo.y, hi.y)));
+					Move(b, new Vector3(k == 0 ? -lo.x - r : k == 1 ? hi.x + r : 0, k == 2 ? -lo.y - r : k == 3 ? hi.y + r : 0, 0));
+				}
+			}
 		}
 
 		static void Move(Rigidbody b, Vector3 d)
