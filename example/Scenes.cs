@@ -128,7 +128,7 @@ public static class Scenes
 		Add<SphereCollider>(piece);
 		Add<Rigidbody>(piece);
 		Add<CharacterJoint>(piece);
-		Add<PieceBehaviour>(piece);
+		Add<PieceBehaviour>(piece).enabled = false;
 
 		loadingScreen = Obj("LoadingScreen");
 		Add<LoadingScreenBehaviour>(loadingScreen);
@@ -422,7 +422,7 @@ public static class Scenes
 		Add<CharacterJoint>(player);
 		Sprite(player, 0.5f, 0.5f, 0.5f, 1f, 0.5f, 1f, 0.5f, 1f, 0.5f, 0.5f, 0.3f);
 		Sound(player);
-		GameObject monkey = Obj("Monkey", player);
+		GameObject monkey = Obj("Monkey");
 		Sound(monkey);
 		Add<PlayerPosition>(player);
 		Add<PlayerBehaviour>(player);
@@ -482,7 +482,7 @@ public static class Scenes
 
 		GameObject spear = Spikes("Spear", -3, 17.5f);
 		spear.tag = "Spear";
-		Add<BackAndForthMovement>(spear, "startTime", 4f, "speed", 2f, "distance", 4f, "speedD", 3f, "distanceD", 4f);
+		Add<BackAndForthMovement>(spear, "startTime", 8f, "speed", 2f, "distance", 4f, "speedD", 3f, "distanceD", 4f);
 		Spikes("BlockSpikes", 1.5f, 12.7f);
 		Add<KillerActivation>(Spikes("HiddenSpikes", 2.2f, 12.7f), "isActive", false);
 
@@ -495,11 +495,11 @@ public static class Scenes
 			Add<SwitchCollision>(button, "groupID", 1, "order", i, "objectsToActivate", new[] { door });
 		}
 
-		GameObject wind = Obj("Wind", null, 0, 17, "Wind");
+		GameObject wind = Obj("Wind", null, 0, 6.5f, "Wind");
 		Box(wind, 3, 2, true);
 		Add<ParticleEmitter>(wind);
 		Sound(wind);
-		Add<WindBehaviour>(wind, "windForce", new Vector3(-5, 0, 0));
+		Add<WindBehaviour>(wind, "windForce", new Vector3(5, 0, 0));
 		GameObject waterfall = Obj("Waterfall", null, 0, 10, "Waterfall");
 		Box(waterfall, 2, 1.5f, true);
 		Add<ParticleEmitter>(waterfall);

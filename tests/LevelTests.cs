@@ -268,7 +268,7 @@ public class LevelTests : GameTest
 	public void J27_RopeCut()
 	{
 		Launch(Scenes.Level2);
-		Wait(7);
+		Wait(10);
 		Assert.True(WinningGame.Instance.GetHasLost());
 		Assert.Equal(WinningGame.failedCauses.rope, WinningGame.Instance.failedLevelCause);
 		Assert.False(Find("RopeManager").GetComponent<LineRenderer>().enabled);
