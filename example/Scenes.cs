@@ -34,7 +34,12 @@ public static class Scenes
 
 	static T Add<T>(GameObject go, params object[] fields) where T : Component
 	{
-		T c = go.AddComponent<T>();
+		return With(go.AddComponent<T>(), fields);
+	}
+
+	/// <summary>Sets serialized fields, given as name and value pairs.</summary>
+	static T With<T>(T c, params object[] fields) where T : Component
+	{
 		for (int i = 0; i + 1 < fields.Length; i += 2) Host.Set(c, (string)fields[i], fields[i + 1]);
 		return c;
 	}
@@ -253,28 +258,14 @@ public static class Scenes
 		Add<TextMesh>(printed);
 		Add<MeshRenderer>(printed);
 
-		Host.Set(menu, "globalController", globalController);
-		Host.Set(menu, "panelManager", panels);
-		Host.Set(menu, "PanelU01", universPanels[0]);
-		Host.Set(menu, "PanelU02", universPanels[1]);
-		Host.Set(menu, "PanelU03", universPanels[2]);
-		Host.Set(menu, "introScreenU01", intros[0]);
-		Host.Set(menu, "introScreenU02", intros[1]);
-		Host.Set(menu, "introScreenU03", intros[2]);
-		Host.Set(menu, "firstLevelU01", firstLevels[0]);
-		Host.Set(menu, "firstLevelU02", firstLevels[1]);
-		Host.Set(menu, "firstLevelU03", firstLevels[2]);
-		Host.Set(menu, "text", printed);
-		Host.Set(menu, "loadingScreen", loadingScreen);
-		Host.Set(menu, "backgroundMenu", background);
-		Host.Set(menu, "blackPanel", black);
-		Host.Set(menu, "soundManager", sound);
-		Host.Set(menu, "firstPanelDemo", demo);
-		Host.Set(menu, "firstPanel", first);
-		Host.Set(assigner, "panelButtons", manager.GetComponentsInChildren<UIBtnChangePanel>());
-		Host.Set(assigner, "stateButtons", toggles.ToArray());
-		Host.Set(assigner, "actionButtons", new UIActionBtn[0]);
-		Host.Set(assigner, "manager", ui);
+		With(menu, "globalController", globalController, "panelManager", panels, "PanelU01", universPanels[0],
+			"PanelU02", universPanels[1], "PanelU03", universPanels[2], "introScreenU01", intros[0],
+			"introScreenU02", intros[1], "introScreenU03", intros[2], "firstLevelU01", firstLevels[0],
+			"firstLevelU02", firstLevels[1], "firstLevelU03", firstLevels[2], "text", printed,
+			"loadingScreen", loadingScreen, "backgroundMenu", background, "blackPanel", black, "soundManager", sound,
+			"firstPanelDemo", demo, "firstPanel", first);
+		With(assigner, "panelButtons", manager.GetComponentsInChildren<UIBtnChangePanel>(),
+			"stateButtons", toggles.ToArray(), "actionButtons", new UIActionBtn[0], "manager", ui);
 	}
 
 	static UIBtnLoadScene LevelButton(string name, GameObject pack, MenuBehaviour menu, string scene, string number, SceneButtonActivator last, bool firstButton)
@@ -331,13 +322,9 @@ public static class Scenes
 		Button<UIButton>("No", confirm, menu, "CancelRunAway");
 		UnlockPanel(manager, menu);
 
-		Host.Set(menu, "globalController", globalController);
-		Host.Set(menu, "panelManager", panels);
-		Host.Set(menu, "soundManager", sound);
-		Host.Set(menu, "loadingScreen", loadingScreen);
-		Host.Set(menu, "endGroupLevels", new[] { Level2, "U01_T01_L003p" });
-		Host.Set(menu, "endUniversLevels", new[] { "U01_T04_L045p" });
-		Host.Set(menu, "text", text);
+		With(menu, "globalController", globalController, "panelManager", panels, "soundManager", sound,
+			"loadingScreen", loadingScreen, "endGroupLevels", new[] { Level2, "U01_T01_L003p" },
+			"endUniversLevels", new[] { "U01_T04_L045p" }, "text", text);
 	}
 
 	static void LevelExits(GameObject panel, MenuBehaviour menu)
@@ -392,12 +379,8 @@ public static class Scenes
 		touchManager.enabled = false;
 		if (tutorial)
 			Add<TutorialManager>(Obj("TutorialManager"), "timerText", Hidden("TimerText"), "gyroText", Hidden("GyroText"), "upText", Hidden("UpText"));
-		Host.Set(touchManager, "timerTuto", tutoText);
-		Host.Set(touchManager, "gravityTuto", tutoText);
-		Host.Set(touchManager, "upTuto", upTuto);
-		Host.Set(touchManager, "diamondTuto", plainTuto);
-		Host.Set(touchManager, "highlightPanel", plainTuto);
-		Host.Set(touchManager, "spikesTuto", tutoText);
+		With(touchManager, "timerTuto", tutoText, "gravityTuto", tutoText, "upTuto", upTuto,
+			"diamondTuto", plainTuto, "highlightPanel", plainTuto, "spikesTuto", tutoText);
 
 		Add<GravityController>(Obj("GravityController"));
 		Add<AndroidGravity>(Obj("AndroidGravity"));

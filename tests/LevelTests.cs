@@ -77,6 +77,7 @@ public class LevelTests : GameTest
 	public void J17_GoDownAndUpTheRope()
 	{
 		Launch(Scenes.Level1);
+		Assert.True(PlayerPosition.Instance.speed < 1);
 		FallTo(12);
 		Assert.True(PlayerPosition.Instance.GetIsFalling());
 		int pieces = RopeManager.pieces.Count;
@@ -96,10 +97,9 @@ public class LevelTests : GameTest
 		Wait(2);
 		Assert.True(PlayerPosition.Instance.GetIsFalling());
 
-		ClimbTo(21, 6);
-		Hold(true);
-		Wait(0.5f);
-		Assert.True(PlayerPos.y < 20);
+		Host.SetTouch(true);
+		Wait(6);
+		Assert.InRange(PlayerPos.y, 19.8f, 20);
 		Assert.Equal(0, PlayerPosition.Instance.speed);
 	}
 

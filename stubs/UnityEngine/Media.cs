@@ -69,16 +69,14 @@ namespace UnityEngine
 
 	public class Animation : Component
 	{
-		public string lastPlayed;
-		public void Play(string name) { lastPlayed = name; }
+		public void Play(string name) { }
 	}
 
 	public class ParticleEmitter : Component
 	{
 		public bool emit = true;
 		public bool enabled = true;
-		public int emitted;
-		public void Emit() { emitted++; }
+		public void Emit() { }
 	}
 
 	public class ParticleAnimator : Component
