@@ -30,6 +30,7 @@ public static class Program
 			try { Run(word); }
 			catch (Exception e) { Console.WriteLine("error: " + (e.InnerException ?? e).Message); }
 		}
+		Application.Quit();
 		return 0;
 	}
 
@@ -59,6 +60,7 @@ public static class Program
 	/// <summary>Taps the UI control on the active object NAME; false when there is none or it refuses.</summary>
 	public static bool Tap(string name)
 	{
+		Host.RunPendingStarts();
 		GameObject target = GameObject.Find(name);
 		UIButton control = target == null ? null : target.GetComponent<UIButton>();
 		return control != null && control.Tap();

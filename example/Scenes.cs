@@ -6,6 +6,9 @@ using UnityEngine;
 public static class Scenes
 {
 	public const string Level1 = "U01_T00_L001p", Level2 = "U01_T00_L002p";
+	/// <summary>Layers, as the project's settings name them: the player and the diamond out of the masks of
+	/// PlayerPosition and EaterBehaviour; saphirs as SaphirCollision.RePop puts them; counters as WinningGame does.</summary>
+	public const int PlayerLayer = 12, SaphirLayer = 17, CounterLayer = 9, ElementLayer = 14;
 	static GameObject globalController, text, timer, saphir, diamond, piece, fx, loadingScreen, blackScreen;
 	static GameObject[] intros;
 	static GameObject tutoText, upTuto, plainTuto;
@@ -14,6 +17,7 @@ public static class Scenes
 	public static void Setup(string dataFolder)
 	{
 		Host.Reset(dataFolder);
+		Physics.IgnoreLayerCollision(CounterLayer, PlayerLayer);
 		Host.MakeAssets(MakePrefabs);
 		Host.AddScene("Menu", BuildMenu);
 		Host.AddScene("Menu_Pause", BuildMenuPause);
@@ -112,6 +116,7 @@ public static class Scenes
 		fx = Fx("Fx", null);
 
 		saphir = Obj("Saphir", null, 0, 0, "Saphir");
+		saphir.layer = SaphirLayer;
 		Add<SphereCollider>(saphir, "isTrigger", true);
 		Add<Rigidbody>(saphir, "isKinematic", true);
 		Sprite(saphir, 0.5f, 0.5f, 0.5f);
@@ -120,6 +125,7 @@ public static class Scenes
 			"destroyingSaphirClip", Clip(0.5f));
 
 		diamond = Obj("Diamond", null, 0, 0, "Diamond");
+		diamond.layer = PlayerLayer;
 		Add<SphereCollider>(diamond, "isTrigger", true);
 		Add<Rigidbody>(diamond, "isKinematic", true);
 		Sprite(diamond, 0.5f, 0.5f, 0.5f);
@@ -168,9 +174,11 @@ public static class Scenes
 			"back", Sound(Obj("Back", go)), "pause", Sound(Obj("Pause", go)), "crushedObject", Sound(Obj("Crushed", go)));
 	}
 
-	static void Back(GameObject panel, MenuBehaviour menu, string to)
+	static AudioSource Click(SoundManager sound) { return sound.transform.FindChild("Click").audio; }
+
+	static void Back(GameObject panel, MenuBehaviour menu, string to, string method = null)
 	{
-		Button<UIBtnChangePanel>("Button_Back", panel.gameObject, menu, null, "panel", to);
+		Button<UIBtnChangePanel>("Button_Back", panel.gameObject, menu, method, "panel", to, "soundOnClick", Click(menu.GetSoundManager()));
 	}
 
 	static void BuildMenu()
@@ -182,7 +190,7 @@ public static class Scenes
 		SoundManager sound = Sounds();
 		GameObject menuObject = Obj("MenuBehaviour");
 		Sound(menuObject);
-		MenuBehaviour menu = Add<MenuBehaviour>(menuObject);
+		MenuBehaviour menu = Add<MenuBehaviour>(menuObject, "soundManager", sound);
 		GameObject manager = Obj("Menu Manager");
 		UIPanelManager panels = Add<UIPanelManager>(manager);
 
@@ -191,12 +199,12 @@ public static class Scenes
 		toggles.Add(Button<UIStateToggleBtn>("Sounds", first, menu, "ToggleSounds"));
 		toggles.Add(Button<UIStateToggleBtn>("Music", first, menu, "ToggleMusic"));
 		toggles.Add(Button<UIStateToggleBtn>("UnlockAll", first, menu, "ToggleUnlock"));
-		Button<UIBtnChangePanel>("Play", first, menu, null, "panel", "Univers");
+		Button<UIBtnChangePanel>("Play", first, menu, "BackgroundMenuOut", "panel", "Univers");
 		Button<UIButton>("U01", first, menu, "ClickOnU01");
 		Button<UIButton>("UPT", first, menu, "ClickOnUPT");
 		Button<UIButton>("Leaderboard", first, menu, "ShowLeaderboard");
 		Button<UIButton>("ClearSaves", first, menu, "ClearSaves");
-		Button<UIBtnChangePanel>("Quit", first, menu, "Quit", "panel", "FirstPanel");
+		Button<UIBtnChangePanel>("Quit", first, menu, "Quit", "panel", "FirstPanel", "soundOnClick", Click(sound));
 		Button<UIButton>("Facebook", first, menu, "OpenWebPageF");
 		Button<UIButton>("Twitter", first, menu, "OpenWebPageT");
 		Button<UIButton>("Website", first, menu, "OpenWebPageO");
@@ -207,9 +215,10 @@ public static class Scenes
 		Add<SpriteText>(total.gameObject);
 		GameObject scroller = Obj("UniversScroller", univers);
 		Add<UIScrollList>(scroller);
+		GameObject universMover = Obj("Mover", scroller);
 		for (int i = 1; i <= 3; i++)
 		{
-			UIListButton button = Button<UIListButton>("U0" + i, scroller, menu, "ClickOnU0" + i);
+			UIListButton button = Button<UIListButton>("U0" + i, universMover, menu, "ClickOnU0" + i);
 			UIPanel lockPanel = Panel("Lock", button.gameObject);
 			Label("Count", lockPanel.gameObject);
 			GameObject counter = Obj("Counter", button.gameObject);
@@ -217,13 +226,14 @@ public static class Scenes
 			Add<SpriteText>(counter);
 			Add<UniversActivator>(button.gameObject, "saphirNumberToUnlock", (i - 1) * 6, "globalSaphirsCounter", total, "panel", lockPanel);
 		}
-		Back(univers, menu, "FirstPanel");
+		Back(univers, menu, "FirstPanel", "BackgroundMenuIn");
 
 		UIPanel[] universPanels = new UIPanel[3];
 		UIBtnLoadScene[] firstLevels = new UIBtnLoadScene[3];
 		for (int i = 1; i <= 3; i++)
 		{
 			universPanels[i - 1] = Panel("U0" + i, manager);
+			universPanels[i - 1].index = i + 1;
 			GameObject list = Obj("LevelScroller", Obj("Content", universPanels[i - 1].gameObject));
 			Add<UIScrollList>(list);
 			GameObject mover = Obj("Mover", list);
@@ -249,7 +259,7 @@ public static class Scenes
 
 		GameObject demo = Panel("FirstPanelDemo", null).gameObject;
 		Button<UIButton>("U01", demo, menu, "ClickOnU01");
-		demo.active = false;
+		demo.SetActiveRecursively(false);
 		UIPanel black = Panel("BlackPanel", null);
 		black.gameObject.active = false;
 		GameObject background = Obj("BackgroundMenu");
@@ -289,8 +299,8 @@ public static class Scenes
 	{
 		GameObject menuObject = Obj("MenuBehaviour");
 		Sound(menuObject);
-		MenuBehaviour menu = Add<MenuBehaviour>(menuObject);
 		SoundManager sound = Sounds();
+		MenuBehaviour menu = Add<MenuBehaviour>(menuObject, "soundManager", sound);
 		GameObject manager = Obj("Pause Manager");
 		UIPanelManager panels = Add<UIPanelManager>(manager, "initialPanel", "ButtonPause");
 
@@ -319,7 +329,7 @@ public static class Scenes
 		}
 		GameObject confirm = Panel("RunAwayConfirm", manager).gameObject;
 		Button<UIButton>("Yes", confirm, menu, "RunAway");
-		Button<UIButton>("No", confirm, menu, "CancelRunAway");
+		Button<UIButton>("No", confirm, menu, "CancelRunAway", "soundOnClick", Click(sound));
 		UnlockPanel(manager, menu);
 
 		With(menu, "globalController", globalController, "panelManager", panels, "soundManager", sound,
@@ -378,7 +388,10 @@ public static class Scenes
 			"textTouch", text, "textUniverse", text, "textLevel", text, "textCatch", text);
 		touchManager.enabled = false;
 		if (tutorial)
-			Add<TutorialManager>(Obj("TutorialManager"), "timerText", Hidden("TimerText"), "gyroText", Hidden("GyroText"), "upText", Hidden("UpText"));
+		{
+			TutorialManager tutorialManager = Add<TutorialManager>(Obj("TutorialManager"), "upText", Hidden("UpText"));
+			With(tutorialManager, "timerText", TutorialText("TimerText", tutorialManager), "gyroText", TutorialText("GyroText", tutorialManager));
+		}
 		With(touchManager, "timerTuto", tutoText, "gravityTuto", tutoText, "upTuto", upTuto,
 			"diamondTuto", plainTuto, "highlightPanel", plainTuto, "spikesTuto", tutoText);
 
@@ -400,10 +413,11 @@ public static class Scenes
 
 		GameObject player = Obj("Player", null, 0, 19.5f, "Player");
 		player.transform.localScale = new Vector3(0.6f, 0.6f, 0.6f);
-		Add<SphereCollider>(player);
+		Add<SphereCollider>(player, "isTrigger", true);
 		Add<Rigidbody>(player, "isKinematic", true, "useGravity", true);
 		Add<CharacterJoint>(player);
-		Sprite(player, 0.5f, 0.5f, 0.5f, 1f, 0.5f, 1f, 0.5f, 1f, 0.5f, 0.5f, 0.3f);
+		player.layer = PlayerLayer;
+		Sprite(player, 0.5f, 0.5f, 0.5f, 1f, 0.5f, 1f, 0.5f, 1f, 0.5f, 0.5f, 0.3f).animLoops = new[] { true, true, true };
 		Sound(player);
 		GameObject monkey = Obj("Monkey");
 		Sound(monkey);
@@ -418,6 +432,14 @@ public static class Scenes
 	{
 		GameObject go = Obj(name);
 		go.active = false;
+		return go;
+	}
+
+	/// <summary>A tutorial text whose control, tapped, moves the tutorial on to the next text.</summary>
+	static GameObject TutorialText(string name, TutorialManager manager)
+	{
+		GameObject go = Hidden(name);
+		Add<UIButton>(go, "scriptWithMethodToInvoke", manager, "methodToInvoke", "SetTextToDisplay");
 		return go;
 	}
 
@@ -481,12 +503,14 @@ public static class Scenes
 		GameObject wind = Obj("Wind", null, 0, 6.5f, "Wind");
 		Box(wind, 3, 2, true);
 		Add<ParticleEmitter>(wind);
-		Sound(wind);
+		wind.layer = ElementLayer;
+		Sound(wind).loop = true;
 		Add<WindBehaviour>(wind, "windForce", new Vector3(5, 0, 0));
 		GameObject waterfall = Obj("Waterfall", null, 0, 10, "Waterfall");
 		Box(waterfall, 2, 1.5f, true);
 		Add<ParticleEmitter>(waterfall);
-		Sound(waterfall);
+		waterfall.layer = ElementLayer;
+		Sound(waterfall).loop = true;
 		Add<WaterfallBehaviour>(waterfall);
 		Add<WheelBehaviour>(Obj("Wheel", null, 5, 2, "Wheel"), "speed", 90f);
 	}
@@ -494,6 +518,7 @@ public static class Scenes
 	static GameObject Ghost(string name, float x, float y)
 	{
 		GameObject ghost = Obj(name, null, x, y, "Ghost");
+		ghost.layer = ElementLayer;
 		Add<SphereCollider>(ghost, "isTrigger", true);
 		Add<Rigidbody>(ghost, "useGravity", false);
 		Sprite(ghost);

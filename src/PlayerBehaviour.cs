@@ -15,7 +15,7 @@ public class PlayerBehaviour : MonoBehaviour {
 	}
 	
 	private void Update () {
-		if (isDisconnected && Time.timeSinceLevelLoad > disconnectionTime + 3) {
+		if (isDisconnected && Time.timeSinceLevelLoad > disconnectionTime + 3 && !WinningGame.Instance.GetHasLost()) {
 			WinningGame.Instance.SetHasLost(true);
 			RopeManager.Instance.DestroyRope();
 			
@@ -48,8 +48,12 @@ public class PlayerBehaviour : MonoBehaviour {
 			
 			Destroy(GetComponent<CharacterJoint>());
 			
-			transform.GetChild(0).rigidbody.isKinematic = true;
-			transform.GetChild(0).parent = RopeManager.Instance.transform;
+			for (int i = 0; i < transform.childCount; i++) {
+				if (transform.GetChild(i).tag == "LastRope") {
+					transform.GetChild(i).rigidbody.isKinematic = true;
+					transform.GetChild(i).parent = RopeManager.Instance.transform;
+				}
+			}
 			RopeManager.Instance.enabled = false;
 			
 			disconnectionTime = Time.timeSinceLevelLoad;

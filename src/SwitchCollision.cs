@@ -23,12 +23,14 @@ public class SwitchCollision : MonoBehaviour
 				objectCollisions.RemoveAt(i);
 		}
 
-		ArrayList wrongSwitches = transform.parent.GetComponent<SwitchGroupManager>().GetWrongSwitches();
+		SwitchGroupManager group = transform.parent.GetComponent<SwitchGroupManager>();
+		ArrayList wrongSwitches = group.GetWrongSwitches();
 		if (objectCollisions.Count > 0)
 		{
 			if (canBePushed)
 				isPushed = true;
-			else if (!isPushed && wrongSwitches.IndexOf(this) == -1)
+			//A switch whose turn has come is not wrong: the group lets it be pushed on its next update
+			else if (!isPushed && order > group.GetSwitchesToActivate() && wrongSwitches.IndexOf(this) == -1)
 				wrongSwitches.Add(this);
 		}
 		else

@@ -20,15 +20,17 @@ public class SpriteBase : SpriteRoot
 {
 	/// <summary>Length in seconds of each numbered animation; missing ones last 0.5 s.</summary>
 	public float[] animLengths = new float[0];
+	/// <summary>Which numbered animations loop: they go on animating until another is played.</summary>
+	public bool[] animLoops = new bool[0];
 	int current;
 	float elapsed;
 	bool playing, paused;
 
 	public int CurAnimIndex { get { return current; } }
-	public bool IsAnimating() { return playing && elapsed < Length(current); }
+	public bool IsAnimating() { return playing && ((current < animLoops.Length && animLoops[current]) || elapsed < Length(current)); }
 	float Length(int index) { return index < animLengths.Length ? animLengths[index] : 0.5f; }
 
-	public void PlayAnim(int index) { current = index; elapsed = 0; playing = true; }
+	public void PlayAnim(int index) { current = index; elapsed = 0; playing = true; paused = false; }
 	public void DoAnim(int index) { if (current != index || !IsAnimating()) PlayAnim(index); }
 	public void PlayAnimInReverse(int index) { PlayAnim(index); }
 	public void PauseAnim() { paused = true; }
@@ -91,6 +93,8 @@ public class UIManager : MonoBehaviour
 
 public class UIPanel : MonoBehaviour
 {
+	/// <summary>The panel's number, by which the panel manager brings it in.</summary>
+	public int index;
 	public bool IsTransitioning { get { return false; } }
 	public void BringIn() { gameObject.SetActiveRecursively(true); }
 	public void Dismiss() { gameObject.SetActiveRecursively(false); }
@@ -135,7 +139,7 @@ public class UIPanelManager : MonoBehaviour
 	public void BringIn(string panelName, MENU_DIRECTION direction) { BringIn(panelName); }
 	public void BringInImmediate(string panelName) { BringIn(panelName); }
 	public void BringInImmediate(string panelName, MENU_DIRECTION direction) { BringIn(panelName); }
-	public void BringInImmediate(int index, MENU_DIRECTION direction) { BringIn(Panels()[index]); }
+	public void BringInImmediate(int index, MENU_DIRECTION direction) { BringIn(Panels().Find(p => p.index == index)); }
 }
 
 public class UIButton : MonoBehaviour

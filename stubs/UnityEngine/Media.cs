@@ -69,7 +69,9 @@ namespace UnityEngine
 
 	public class Animation : Component
 	{
-		public void Play(string name) { }
+		/// <summary>The name of the animation played last.</summary>
+		public string lastPlayed;
+		public void Play(string name) { lastPlayed = name; }
 	}
 
 	public class ParticleEmitter : Component

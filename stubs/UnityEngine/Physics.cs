@@ -118,6 +118,28 @@ namespace UnityEngine
 	{
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		static readonly Dictionary<long, Collider[]> touching = new Dictionary<long, Collider[]>();
+		internal static readonly HashSet<int> ignoredLayers = new HashSet<int>();
+
+		/// <summary>The project's collision matrix: two layers whose objects send each other no messages.</summary>
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		{
+			int key = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
+			if (ignore) ignoredLayers.Add(key); else ignoredLayers.Remove(key);
+		}
+
+		static bool Ignored(Collider a, Collider b)
+		{
+			int la = a.gameObject.layer, lb = b.gameObject.layer;
+			return ignoredLayers.Contains(Math.Min(la, lb) * 32 + Math.Max(la, lb));
+		}
+
+		// As in the engine, bodies joined by a CharacterJoint do not collide with each other.
+		static bool Joined(Rigidbody a, Rigidbody b)
+		{
+			if (a == null || b == null) return false;
+			CharacterJoint ja = a.gameObject.GetComponent<CharacterJoint>(), jb = b.gameObject.GetComponent<CharacterJoint>();
+			return (ja != null && ja.connectedBody == b) || (jb != null && jb.connectedBody == a);
+		}
 
 		internal static void Clear() { touching.Clear(); }
 		internal static void Forget(Component c)
@@ -234,7 +256,7 @@ namespace UnityEngine
 					Collider a = all[i], b = all[k];
 					if (a.gameObject == b.gameObject) continue;
 					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-					if (ra == null && rb == null) continue;
+					if ((ra == null && rb == null) || Ignored(a, b) || Joined(ra, rb)) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
 					if (!trigger && !(ra != null && !ra.isKinematic) && !(rb != null && !rb.isKinematic)) continue;
 					if (!a.Touches(b)) continue;
