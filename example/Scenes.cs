@@ -5,10 +5,11 @@ using UnityEngine;
 
 public static class Scenes
 {
-	public const string Level1 = "U01_T00_L001p", Level2 = "U01_T00_L002p";
+	public const string Level1 = "U01_T00_L001p", Level2 = "U01_T00_L002p", Level3 = "U01_T01_L003p";
 	/// <summary>Layers, as the project's settings name them: the player and the diamond out of the masks of
-	/// PlayerPosition and EaterBehaviour; saphirs as SaphirCollision.RePop puts them; counters as WinningGame does.</summary>
-	public const int PlayerLayer = 12, SaphirLayer = 17, CounterLayer = 9, ElementLayer = 14;
+	/// PlayerPosition and EaterBehaviour; saphirs as SaphirCollision.RePop puts them; counters as WinningGame does;
+	/// rope pieces as RopeManager does.</summary>
+	public const int PlayerLayer = 12, SaphirLayer = 17, CounterLayer = 9, ElementLayer = 14, PieceLayer = 8, LastRopeLayer = 10;
 	static GameObject globalController, text, timer, saphir, diamond, piece, fx, loadingScreen, blackScreen;
 	static GameObject[] intros;
 	static GameObject tutoText, upTuto, plainTuto;
@@ -17,12 +18,17 @@ public static class Scenes
 	public static void Setup(string dataFolder)
 	{
 		Host.Reset(dataFolder);
+		// The project's collision matrix: counters apart from the player, rope pieces apart from each other.
 		Physics.IgnoreLayerCollision(CounterLayer, PlayerLayer);
+		Physics.IgnoreLayerCollision(PieceLayer, PieceLayer);
+		Physics.IgnoreLayerCollision(PieceLayer, LastRopeLayer);
+		Physics.IgnoreLayerCollision(LastRopeLayer, LastRopeLayer);
 		Host.MakeAssets(MakePrefabs);
 		Host.AddScene("Menu", BuildMenu);
 		Host.AddScene("Menu_Pause", BuildMenuPause);
-		Host.AddScene(Level1, () => BuildLevel(true));
-		Host.AddScene(Level2, () => BuildLevel(false));
+		Host.AddScene(Level1, () => BuildLevel(1));
+		Host.AddScene(Level2, () => BuildLevel(2));
+		Host.AddScene(Level3, () => BuildLevel(3));
 	}
 
 	// ---------- helpers ----------
@@ -117,7 +123,7 @@ public static class Scenes
 
 		saphir = Obj("Saphir", null, 0, 0, "Saphir");
 		saphir.layer = SaphirLayer;
-		Add<SphereCollider>(saphir, "isTrigger", true);
+		Add<SphereCollider>(saphir, "isTrigger", true, "radius", 0.2f);
 		Add<Rigidbody>(saphir, "isKinematic", true);
 		Sprite(saphir, 0.5f, 0.5f, 0.5f);
 		Sound(saphir, 0.5f);
@@ -126,7 +132,7 @@ public static class Scenes
 
 		diamond = Obj("Diamond", null, 0, 0, "Diamond");
 		diamond.layer = PlayerLayer;
-		Add<SphereCollider>(diamond, "isTrigger", true);
+		Add<SphereCollider>(diamond, "isTrigger", true, "radius", 0.2f);
 		Add<Rigidbody>(diamond, "isKinematic", true);
 		Sprite(diamond, 0.5f, 0.5f, 0.5f);
 		Sound(diamond);
@@ -134,7 +140,7 @@ public static class Scenes
 			"diamondDestroyFx", Fx("DestroyFx", diamond), "DestroyingAudioClip", Clip());
 
 		piece = Obj("Piece", null, 0, 0, "LastRope");
-		piece.layer = 10;
+		piece.layer = LastRopeLayer;
 		piece.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
 		Add<SphereCollider>(piece);
 		Add<Rigidbody>(piece);
@@ -246,7 +252,7 @@ public static class Scenes
 			GameObject pack2 = Obj("SceneContainer01_02", mover);
 			Add<UIListItemContainer>(pack2);
 			Add<DemoLock>(Obj("DemoLock", pack2));
-			SceneButtonActivator third = LevelButton("Level3", pack2, menu, "U01_T01_L003p", "3", second, false).GetComponent<SceneButtonActivator>();
+			SceneButtonActivator third = LevelButton("Level3", pack2, menu, Level3, "3", second, false).GetComponent<SceneButtonActivator>();
 			GameObject lockObject = Obj("Lock", pack2);
 			Label("Count", lockObject);
 			Add<LockDeactivator>(lockObject, "nextButton", third, "saphirNumberToUnlock", 3, "panel", Add<UIPanel>(lockObject));
@@ -333,7 +339,7 @@ public static class Scenes
 		UnlockPanel(manager, menu);
 
 		With(menu, "globalController", globalController, "panelManager", panels, "soundManager", sound,
-			"loadingScreen", loadingScreen, "endGroupLevels", new[] { Level2, "U01_T01_L003p" },
+			"loadingScreen", loadingScreen, "endGroupLevels", new[] { Level2, Level3 },
 			"endUniversLevels", new[] { "U01_T04_L045p" }, "text", text);
 	}
 
@@ -345,8 +351,9 @@ public static class Scenes
 
 	// ---------- levels ----------
 
-	static void BuildLevel(bool tutorial)
+	static void BuildLevel(int level)
 	{
+		bool tutorial = level == 1;
 		GameObject camera = Obj("Main Camera", null, 0, 10, "MainCamera");
 		Add<Camera>(camera);
 		GameObject scripts = Obj("ScriptsManager");
@@ -361,7 +368,7 @@ public static class Scenes
 		{
 			float x = i == 0 ? -6.5f : 6.5f;
 			walls[i] = Obj(i == 0 ? "WallLeft" : "WallRight", null, x, 10.5f);
-			Add<WallMovement>(walls[i], "speedmax", 1f, "distance", 1.5f);
+			Add<WallMovement>(walls[i], "speedmax", level == 3 ? 0.4f : 1f, "distance", 1.5f);
 			Solid("Wall", "Wall", x, 10.5f, 1, 22, walls[i]);
 		}
 		GameObject ground = Obj("GroundParent");
@@ -372,7 +379,7 @@ public static class Scenes
 			"groundMovementSound", Sound(Obj("Moving", movement), 2f), "speedmax", 2f, "positionToReachOnY", 17.5f);
 		GameObject block = Solid("Block", "Object", 1.5f, 12, 2, 1, room);
 
-		GameObject diamondObject = (GameObject)Object.Instantiate(diamond, new Vector3(0, 4.5f, 0), Quaternion.identity);
+		GameObject diamondObject = (GameObject)Object.Instantiate(diamond, level == 3 ? new Vector3(5.5f, 6.5f, 0) : new Vector3(0, 4.5f, 0), Quaternion.identity);
 		diamondObject.name = "Diamond";
 		Host.Set(diamondObject.GetComponent<DiamondCollision>(), "speedUpRate", 1.5f);
 		if (tutorial) Host.Set(diamondObject.GetComponent<DiamondCollision>(), "goBackTuto", plainTuto);
@@ -403,7 +410,8 @@ public static class Scenes
 		GameObject music = Obj("MusicManager");
 		Add<MusicManager>(music, "musicSource", Sound(music), "pitch", 1.5f, "Univers1", Clip(60), "levelKind", 1);
 
-		if (!tutorial) Traps(block);
+		if (level == 2) Traps(block);
+		if (level == 3) MoreTraps(block);
 
 		GameObject rope = Obj("RopeManager");
 		Add<AudioSource>(rope);
@@ -459,46 +467,42 @@ public static class Scenes
 		return go;
 	}
 
-	// One of each other element, for the second level.
+	// The second level, won straight down: off the way, an eater on a block by the wall, ghosts, hot
+	// balls, a spear, spikes, and a door by the left wall that the switch group on the way opens (its
+	// spikes come out under a saphir) and that closes on a player swinging to that wall; wind on the way.
 	static void Traps(GameObject block)
 	{
-		GameObject eaterBlock = Solid("EaterBlock", "Object", -3.5f, 8, 2, 1, block.transform.parent.gameObject);
-		GameObject eater = Obj("Eater", null, -3.5f, 8.5f, "Eater");
-		eater.layer = 11;
-		Add<SphereCollider>(eater, "isTrigger", true, "radius", 0.3f);
-		Add<Rigidbody>(eater, "isKinematic", true);
-		Sprite(eater, 0.5f, 0.5f, 0.5f, 0.5f);
-		Sound(eater);
-		Add<EaterBehaviour>(eater, "speedmax", 1f, "speedmaxD", 2f, "aspireFx", Fx("AspireFx", eater), "ieDestroyFx", fx);
-		Add<EaterAnimManager>(eater, "PrepareAudioClip", Clip(), "AspirateAudioClip", Clip(), "SwallowAudioClip", Clip());
-		Place(saphir, "Saphir", -2.2f, 8.6f);
+		GameObject room = block.transform.parent.gameObject;
+		Solid("EaterBlock", "Object", -5, 5, 2, 1, room);
+		Eater(-5, 5.5f, false, 1);
+		Place(saphir, "Saphir", -4.3f, 5.7f);
 
 		GameObject path = Obj("GhostPath");
-		Add<iTweenPath>(path, "pathName", "GhostPath", "nodes", new List<Vector3> { new Vector3(1.5f, 9, 0), new Vector3(2.5f, 12, 0), new Vector3(1.5f, 15, 0) });
-		GameObject ghost = Ghost("Ghost", 1.5f, 9);
+		Add<iTweenPath>(path, "pathName", "GhostPath", "nodes", new List<Vector3> { new Vector3(4, 7, 0), new Vector3(5, 9, 0), new Vector3(4, 11, 0) });
+		GameObject ghost = Ghost("Ghost", 4, 7);
 		Add<SplineFollower>(ghost, "path", path.GetComponent<iTweenPath>(), "speed", 1f, "speedD", 2f);
-		Host.Set(Ghost("FallingGhost", -5, 18).GetComponent<SpecificGravity>(), "G", 0.5f);
+		GameObject falling = Ghost("FallingGhost", 4.5f, 18);
+		falling.collider.isTrigger = false;
+		Host.Set(falling.GetComponent<SpecificGravity>(), "G", 0.5f);
 
-		GameObject pivot = Obj("HotBallPivot", null, 1.5f, 11.5f);
-		GameObject hanging = HotBall("SuspendedHotBall", 1.5f, 10);
+		GameObject pivot = Obj("HotBallPivot", null, 2.5f, 11.5f);
+		GameObject hanging = HotBall("SuspendedHotBall", 2.5f, 10);
 		Add<SuspendedHotBallMovement>(hanging, "pivot", pivot);
-		Place(saphir, "Saphir", 2.6f, 10.5f);
+		Place(saphir, "Saphir", 3.6f, 10.5f);
 		Add<SuspendedHotBallMovement>(HotBall("HotBall", 5, 18)).enabled = false;
 
-		GameObject spear = Spikes("Spear", -3, 17.5f);
+		GameObject spear = Spikes("Spear", -5.5f, 17.5f);
 		spear.tag = "Spear";
-		Add<BackAndForthMovement>(spear, "startTime", 8f, "speed", 2f, "distance", 4f, "speedD", 3f, "distanceD", 4f);
+		Add<BackAndForthMovement>(spear, "startTime", 2f, "speed", 2f, "distance", 2f, "speedD", 3f, "distanceD", 3f);
 		Spikes("BlockSpikes", 1.5f, 12.7f);
 		Add<KillerActivation>(Spikes("HiddenSpikes", 2.2f, 12.7f), "isActive", false);
 
-		GameObject door = Solid("Door", "Door", -2, 5, 2, 0.5f, block.transform.parent.gameObject);
-		Add<DoorMovement>(door, "speed", 2f, "distance", -2.5f);
-		for (int i = 1; i <= 2; i++)
-		{
-			GameObject button = Obj("Switch" + i, null, 0, 14 - i, "Switch");
-			Box(button, 0.6f, 0.6f, true);
-			Add<SwitchCollision>(button, "groupID", 1, "order", i, "objectsToActivate", new[] { door });
-		}
+		GameObject door = Solid("Door", "Door", -5.5f, 12.5f, 0.5f, 3, room);
+		Add<DoorMovement>(door, "speed", 1f, "distance", 2.5f);
+		GameObject switchSpikes = Spikes("SwitchSpikes", 3.5f, 3);
+		Host.Set(switchSpikes.GetComponent<Killer>(), "isActive", false);
+		Place(saphir, "Saphir", 3.5f, 3.3f);
+		Switches(new Vector3(0, 17), new Vector3(0, 16), door, switchSpikes);
 
 		GameObject wind = Obj("Wind", null, 0, 6.5f, "Wind");
 		Box(wind, 3, 2, true);
@@ -506,13 +510,59 @@ public static class Scenes
 		wind.layer = ElementLayer;
 		Sound(wind).loop = true;
 		Add<WindBehaviour>(wind, "windForce", new Vector3(5, 0, 0));
-		GameObject waterfall = Obj("Waterfall", null, 0, 10, "Waterfall");
-		Box(waterfall, 2, 1.5f, true);
+		Add<WheelBehaviour>(Obj("Wheel", null, 5, 2, "Wheel"), "speed", 90f);
+	}
+
+	// The third level: the diamond in a niche between a block and the right wall, which close on a player
+	// who stays; an eater on the ground under a low block, a waterfall and a wall moving back and forth;
+	// on the way down, a switch group met out of order.
+	static void MoreTraps(GameObject block)
+	{
+		GameObject room = block.transform.parent.gameObject;
+		Solid("LowBlock", "Object", -3, 2.6f, 5, 1, room);
+		Host.Set(Eater(-3, 1, true, 0.5f), "clockwise", false);
+		GameObject door = Solid("Door", "Door", 3, 18.5f, 2, 0.5f, room);
+		Add<DoorMovement>(door, "speed", 2f, "distance", 1.5f);
+		Switches(new Vector3(0, 14), new Vector3(0, 15), door);
+		Solid("SqueezeBlock", "Object", 4.5f, 6.5f, 1, 4, room);
+
+		GameObject movingWall = Obj("MovingWall", null, 3.5f, 16);
+		Add<WallMovement>(movingWall, "speedmax", 0f, "distance", 0f);
+		Add<BackAndForthMovement>(movingWall, "startTime", 1f, "speed", 1f, "distance", 1.5f, "waitingTimeIn", 1f, "waitingTimeOut", 1f,
+			"speedD", 2f, "distanceD", 2f, "waitingTimeInD", 0.5f, "waitingTimeOutD", 0.5f);
+		Solid("Wall", "Wall", 3.5f, 16, 0.5f, 2, movingWall);
+
+		GameObject waterfall = Obj("Waterfall", null, -3.5f, 11, "Waterfall");
+		Box(waterfall, 2, 3, true);
 		Add<ParticleEmitter>(waterfall);
 		waterfall.layer = ElementLayer;
 		Sound(waterfall).loop = true;
 		Add<WaterfallBehaviour>(waterfall);
-		Add<WheelBehaviour>(Obj("Wheel", null, 5, 2, "Wheel"), "speed", 90f);
+	}
+
+	static EaterBehaviour Eater(float x, float y, bool goBackOnWall, float speed)
+	{
+		GameObject eater = Obj("Eater", null, x, y, "Eater");
+		eater.layer = 11;
+		Add<SphereCollider>(eater, "isTrigger", true, "radius", 0.3f);
+		Add<Rigidbody>(eater, "isKinematic", true);
+		Sprite(eater, 0.5f, 0.5f, 0.5f, 0.5f);
+		Sound(eater);
+		EaterBehaviour behaviour = Add<EaterBehaviour>(eater, "speedmax", speed, "speedmaxD", 2 * speed, "aspireFx", Fx("AspireFx", eater), "ieDestroyFx", fx, "_goBackOnWall", goBackOnWall);
+		Add<EaterAnimManager>(eater, "PrepareAudioClip", Clip(), "AspirateAudioClip", Clip(), "SwallowAudioClip", Clip());
+		return behaviour;
+	}
+
+	/// <summary>Two switches of group 1, the first in order at the first place.</summary>
+	static void Switches(Vector3 first, Vector3 second, params GameObject[] objectsToActivate)
+	{
+		for (int i = 1; i <= 2; i++)
+		{
+			Vector3 at = i == 1 ? first : second;
+			GameObject button = Obj("Switch" + i, null, at.x, at.y, "Switch");
+			Box(button, 0.6f, 0.6f, true);
+			Add<SwitchCollision>(button, "groupID", 1, "order", i, "objectsToActivate", objectsToActivate);
+		}
 	}
 
 	static GameObject Ghost(string name, float x, float y)

@@ -27,7 +27,7 @@ public abstract class GameTest : IDisposable
 	protected void Restart() { Scenes.Setup(folder); }
 
 	protected void Load(int scene) { Host.LoadScene(scene); Host.Step(); Host.Step(); }
-	protected void Load(string scene) { Load(Array.IndexOf(new[] { "Menu", "Menu_Pause", Scenes.Level1, Scenes.Level2 }, scene)); }
+	protected void Load(string scene) { Load(Array.IndexOf(new[] { "Menu", "Menu_Pause", Scenes.Level1, Scenes.Level2, Scenes.Level3 }, scene)); }
 
 	/// <summary>Loads a level and touches the screen, so that the game is launched.</summary>
 	protected void Launch(string scene)
