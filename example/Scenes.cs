@@ -425,7 +425,7 @@ public static class Scenes
 		Add<Rigidbody>(player, "isKinematic", true, "useGravity", true);
 		Add<CharacterJoint>(player);
 		player.layer = PlayerLayer;
-		Sprite(player, 0.5f, 0.5f, 0.5f, 1f, 0.5f, 1f, 0.5f, 1f, 0.5f, 0.5f, 0.3f).animLoops = new[] { true, true, true };
+		With(Sprite(player, 0.5f, 0.5f, 0.5f, 1f, 0.5f, 1f, 0.5f, 1f, 0.5f, 0.5f, 0.3f), "animLoops", new[] { true, true, true }, "playAnimOnStart", true);
 		Sound(player);
 		GameObject monkey = Obj("Monkey");
 		Sound(monkey);
@@ -499,7 +499,7 @@ public static class Scenes
 
 		GameObject door = Solid("Door", "Door", -5.5f, 12.5f, 0.5f, 3, room);
 		Add<DoorMovement>(door, "speed", 1f, "distance", 2.5f);
-		GameObject switchSpikes = Spikes("SwitchSpikes", 3.5f, 3);
+		GameObject switchSpikes = Spikes("SwitchSpikes", 3.5f, 3, room);
 		Host.Set(switchSpikes.GetComponent<Killer>(), "isActive", false);
 		Place(saphir, "Saphir", 3.5f, 3.3f);
 		Switches(new Vector3(0, 17), new Vector3(0, 16), door, switchSpikes);

@@ -24,7 +24,11 @@ public abstract class GameTest : IDisposable
 	}
 
 	/// <summary>A new run on the same save folder, as after quitting.</summary>
-	protected void Restart() { Scenes.Setup(folder); }
+	protected void Restart()
+	{
+		Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
+		Scenes.Setup(folder);
+	}
 
 	protected void Load(int scene) { Host.LoadScene(scene); Host.Step(); Host.Step(); }
 	protected void Load(string scene) { Load(Array.IndexOf(new[] { "Menu", "Menu_Pause", Scenes.Level1, Scenes.Level2, Scenes.Level3 }, scene)); }
@@ -38,6 +42,11 @@ public abstract class GameTest : IDisposable
 	}
 
 	protected void Tap(string name) { Assert.True(Program.Tap(name), "tap " + name); Host.Step(); }
+	/// <summary>Plays typed commands of the example, separated by ';'.</summary>
+	protected static void Play(string commands)
+	{
+		foreach (string command in commands.Split(';')) Program.Run(command.Trim().Split(' '));
+	}
 	protected static void Wait(float seconds) { Host.Wait(seconds); }
 	protected static void Hold(bool held) { Host.SetKey(KeyCode.Space, held); }
 	protected static void Key(KeyCode key) { Host.SetKey(key, true); Host.Step(); Host.SetKey(key, false); }

@@ -62,6 +62,10 @@ public class LevelTests : GameTest
 		Hold(true);
 		Wait(0.2f);
 		Assert.True(Find("TimerText"));
+		Assert.Null(Find("GyroText"));
+		Tap("TimerText");
+		Host.Step();
+		Assert.True(Find("GyroText"));
 		ClimbTo(15.5f);
 		Wait(1);
 		Assert.Equal("None", Field<object>(TouchScreenManager.Instance, "state").ToString());
@@ -122,6 +126,9 @@ public class LevelTests : GameTest
 		Launch(Scenes.Level1);
 		Assert.True(AndroidGravity.Instance.enabled);
 		Assert.False(ScreenRotation.Instance.enabled);
+		Wait(0.3f);
+		Assert.Equal(new Vector3(0, -20, 0), Physics.gravity);
+		Assert.Equal(0, PlayerPos.x, 3);
 		Input.acceleration = new Vector3(0, -1, 0);
 		Wait(0.3f);
 		Assert.Equal(20, Physics.gravity.x, 1);
@@ -162,6 +169,33 @@ public class LevelTests : GameTest
 		Input.mousePosition = new Vector3(Screen.width - 1, Screen.height / 2f + 1, 0);
 		for (int i = 0; i < 400 && PivotsManager.pivots.Count > 1; i++) Host.Step();
 		Assert.Single(PivotsManager.pivots);
+
+		Restart();
+		Launch(Scenes.Level2);
+		DoorMovement door = Find("Door").GetComponent<DoorMovement>();
+		Play("wait 1.8;mouse 959 321;wait 0.6;hold");
+		GameObject resting = null;
+		Vector3 doorAt = Vector3.zero, pieceAt = Vector3.zero;
+		for (int i = 0; i < 45; i++)
+		{
+			Host.Step();
+			if (resting != null && door.GetRopePieceOnDoor().Contains(resting))
+				Assert.Equal(door.transform.position.x - doorAt.x, resting.transform.position.x - pieceAt.x, 2);
+			else if (resting == null && door.GetRopePieceOnDoor().Count > 0 && door.GetIsMoving())
+			{
+				resting = (GameObject)door.GetRopePieceOnDoor()[0];
+				doorAt = door.transform.position;
+				pieceAt = resting.transform.position;
+			}
+		}
+		Assert.NotNull(resting);
+		Assert.NotEqual(doorAt, door.transform.position);
+		Play("mouse 1 321");
+		for (int i = 0; i < 150 && door.GetRopePieceOnDoor().Count > 0; i++) Host.Step();
+		Assert.Empty(door.GetRopePieceOnDoor());
+		Assert.False(resting.rigidbody.isKinematic);
+		Assert.Null(resting.GetComponent<DoorDetacher>());
+		Assert.False(WinningGame.Instance.GetHasLost());
 	}
 
 	[Fact]
@@ -192,7 +226,7 @@ public class LevelTests : GameTest
 		FallTo(7.2f);
 		Assert.Equal(3, WinningGame.Instance.GetSaphirCaught());
 		float speedDown = PlayerPosition.Instance.GetSpeedDown();
-		FallTo(5.2f);
+		FallTo(4.9f);
 		Assert.True(DiamondCollision.Instance.GetIsCollidedPlayer());
 		Assert.Equal(speedDown * 1.5f / (1.2f * 1.2f * 1.2f), PlayerPosition.Instance.GetSpeedDown(), 3);
 		Assert.Contains("Go Back !", Texts());
@@ -217,12 +251,21 @@ public class LevelTests : GameTest
 		Assert.Single(Host.Objects().FindAll(g => g.name == "1"));
 		Wait(0.5f);
 		Assert.Equal(saphir.transform.position.y, PlayerPos.y, 1);
+
+		Restart();
+		Launch(Scenes.Level1);
+		Play("wait 1.2;hold;wait 0.3;mouse 1 321;wait 2");
+		Assert.True(PlayerPos.y > 19);
+		Assert.Equal(1, WinningGame.Instance.GetSaphirCaught());
 	}
 
 	[Fact]
 	public void J24_Win()
 	{
-		PlayerPrefs.SetInt("SceneContainer01_02_SaphirsCountToUnlock", 3);
+		Load(0);
+		Tap("U01");
+		Wait(7);
+		Assert.Equal(3, PlayerPrefs.GetInt("SceneContainer01_02_SaphirsCountToUnlock"));
 		Launch(Scenes.Level1);
 		FallTo(5);
 		ClimbTo(19.6f);
@@ -250,6 +293,26 @@ public class LevelTests : GameTest
 		Assert.Equal("ROPE ACCIDENT", Text("FailedLevelText"));
 		Wait(1.5f);
 		Assert.Equal(new Vector3(0, 10, -0.1f), PlayerPos);
+
+		Restart();
+		Launch(Scenes.Level2);
+		Play("wait 2;mouse 959 321;wait 0.3;hold");
+		DoorMovement door = Find("Door").GetComponent<DoorMovement>();
+		for (int i = 0; i < 150 && !PlayerBehaviour.Instance.GetIsDead(); i++) Host.Step();
+		Assert.True(PlayerBehaviour.Instance.GetIsDead());
+		Assert.True(door.GetIsMoving());
+		Assert.Equal(WinningGame.failedCauses.player, WinningGame.Instance.failedLevelCause);
+		Assert.InRange(PlayerPos.x, -6, -5.4f);
+
+		Restart();
+		Launch(Scenes.Level3);
+		Play("wait 1.8;mouse 160 60;wait 2;hold;mouse 480 1");
+		for (int i = 0; i < 150 && !PlayerBehaviour.Instance.GetIsDead(); i++) Host.Step();
+		Assert.True(PlayerBehaviour.Instance.GetIsDead());
+		Assert.True(DiamondCollision.Instance.GetIsCollidedPlayer());
+		Assert.True(Find("WallRight").GetComponent<WallMovement>().GetSpeed() > 0);
+		Assert.Equal(WinningGame.failedCauses.player, WinningGame.Instance.failedLevelCause);
+		Assert.InRange(PlayerPos.x, 5, 5.5f);
 	}
 
 	[Fact]
@@ -262,14 +325,17 @@ public class LevelTests : GameTest
 		Assert.False(DiamondCollision.Instance.GetComponent<MeshRenderer>().enabled);
 		Assert.Equal("FailedLevelDiamond", Current("Pause Manager").name);
 		Assert.Equal("DIAMOND DESTROYED", Text("FailedLevelText"));
+		Wait(1);
+		Assert.Equal(7, PlayerAnimManager.Instance.GetComponent<PackedSprite>().CurAnimIndex);
 	}
 
 	[Fact]
 	public void J27_RopeCut()
 	{
 		Launch(Scenes.Level2);
-		Wait(10);
+		Play("wait 1;hold;mouse 959 321;wait 2");
 		Assert.True(WinningGame.Instance.GetHasLost());
+		Assert.False(PlayerBehaviour.Instance.GetIsDead());
 		Assert.Equal(WinningGame.failedCauses.rope, WinningGame.Instance.failedLevelCause);
 		Assert.False(Find("RopeManager").GetComponent<LineRenderer>().enabled);
 		Assert.True(Field<bool>(PlayerAnimManager.Instance, "isDead"));
@@ -281,10 +347,12 @@ public class LevelTests : GameTest
 	public void J28_SaphirDestroyed()
 	{
 		Launch(Scenes.Level2);
-		Input.mousePosition = new Vector3(1, Screen.height / 2f + 1, 0);
-		GameObject saphir = Host.Objects().Find(g => g.name == "Saphir" && g.transform.position.x > 2);
+		GameObject saphir = Host.Objects().Find(g => g.name == "Saphir" && g.transform.position.y < 4);
 		for (int i = 0; i < 200 && saphir.renderer.enabled; i++) Host.Step();
+		Assert.True(Find("SwitchSpikes").renderer.enabled);
 		Assert.False(saphir.renderer.enabled);
+		Host.Step();
+		Assert.Equal(4, PlayerAnimManager.Instance.GetComponent<PackedSprite>().CurAnimIndex);
 		Assert.True(saphir.audio.isPlaying);
 		Assert.True(saphir.active);
 		Wait(0.6f);
@@ -322,6 +390,10 @@ public class LevelTests : GameTest
 	[Fact]
 	public void J30_LeaveTheLevel()
 	{
+		Launch(Scenes.Level1);
+		Tap("PauseButton");
+		Assert.False(Program.Tap("Next"));
+		Restart();
 		PlayerPrefs.SetBool(Scenes.Level1 + "_IsWon", true);
 		Launch(Scenes.Level1);
 		Tap("PauseButton");

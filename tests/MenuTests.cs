@@ -1,4 +1,6 @@
 // Jobs J1-J14: the menu scene, started by loading it and tapping its controls.
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 using PlayerPrefs = PreviewLabs.PlayerPrefs;
@@ -72,6 +74,9 @@ public class MenuTests : GameTest
 		Assert.Equal("U01", Current().name);
 		Assert.True(Find("U01"));
 		Assert.False(Find("IntroScreenU01(Clone)"));
+		Key(KeyCode.Escape);
+		Assert.Equal("Univers", Current().name);
+		Assert.False(Program.Tap("U03"));
 
 		Won(Scenes.Level1);
 		Restart();
@@ -99,6 +104,20 @@ public class MenuTests : GameTest
 		Assert.True(Find("U03").transform.FindChild("Lock").gameObject.active);
 		Assert.Equal("6", Text("TotalSaphirs"));
 		Assert.Equal("2", Find("U02").transform.FindChild("Counter").GetComponent<SpriteText>().Text);
+
+		Restart();
+		PlayerPrefs.SetBool("U02_IsUnlocked", true);
+		Save("U02_SaphirsCountToUnlock", 6);
+		Load(0);
+		Tap("Play");
+		Wait(0.1f);
+		Assert.True(UIManager.instance.IsInputLocked);
+		Assert.Same(Control("U02"), Find("UniversScroller").GetComponent<UIScrollList>().SnappedItem);
+		Wait(1.1f);
+		Assert.False(UIManager.instance.IsInputLocked);
+		Assert.True(Control("U02").controlIsEnabled);
+		Assert.Equal(0, PlayerPrefs.GetInt("U02_SaphirsCountToUnlock"));
+		Assert.False(Find("U02").transform.FindChild("Lock").gameObject.active);
 	}
 
 	[Fact]
@@ -109,6 +128,7 @@ public class MenuTests : GameTest
 		Save("U01_TotalSaphirs", 2);
 		Load(0);
 		Tap("U01");
+		Assert.False(Program.Tap("Level3"));
 		Wait(0.1f);
 		Assert.True(Control("Level1").controlIsEnabled);
 		Assert.True(Control("Level2").controlIsEnabled);
@@ -159,9 +179,15 @@ public class MenuTests : GameTest
 	{
 		Load(0);
 		Tap("Play");
+		Animation background = Find("BackgroundMenu").animation;
+		Assert.Equal("Animation_fond_Title_Out", background.lastPlayed);
 		Assert.Equal("Univers", Current().name);
+		int clicks = Find("Click").GetComponent<AudioSource>().playCount;
 		Key(KeyCode.Escape);
+		Host.Step();
 		Assert.Equal("FirstPanel", Current().name);
+		Assert.Equal(clicks + 1, Find("Click").GetComponent<AudioSource>().playCount);
+		Assert.Equal("Animation_fond_Title_In", background.lastPlayed);
 	}
 
 	[Fact]
@@ -211,6 +237,14 @@ public class MenuTests : GameTest
 		Assert.True(Host.HasQuit);
 		Restart();
 		Assert.True(PlayerPrefs.GetBool("unsaved"));
+
+		TextReader input = Console.In;
+		TextWriter output = Console.Out;
+		Console.SetIn(new StringReader("tap Play\n"));
+		Console.SetOut(TextWriter.Null);
+		try { Program.Main(new[] { "--data", folder }); }
+		finally { Console.SetIn(input); Console.SetOut(output); }
+		Assert.True(Host.HasQuit);
 	}
 
 	[Fact]
@@ -233,21 +267,20 @@ public class MenuTests : GameTest
 	public void J14_DemoBuild()
 	{
 		Common.ModeDemo = true;
-		Save("Univers_TotalSaphirs", 6);
 		Save("U01_TotalSaphirs", 3);
-		Won(Scenes.Level1);
+		Won(Scenes.Level2);
 		Load(0);
 		Assert.Equal("FirstPanel", Current().name);
 		Assert.Null(Current().transform.FindChild("Sounds"));
 		Tap("U01");
-		Wait(0.2f);
+		Wait(7);
+		Assert.Equal("U01", Current().name);
 		Assert.True(Control("Level3").controlIsEnabled);
 		Assert.NotNull(Find("DemoLock").transform.parent);
 
-		PlayerPrefs.SetBool(Scenes.Level2 + "_IsWon", true);
-		Launch(Scenes.Level2);
-		Host.Set(MenuBehaviour.Instance, "endGroupLevels", new[] { Scenes.Level1, Scenes.Level2 });
-		Tap("PauseButton");
+		Play("tap Level3;wait 2;tap TouchScreen;wait 1.8;mouse 60 150;wait 1.5;hold;mouse 480 1;wait 9");
+		Assert.Equal(Scenes.Level3, Application.loadedLevelName);
+		Assert.True(WinningGame.Instance.GetHasWon());
 		Tap("Next");
 		Wait(1.1f);
 		Host.Step();

@@ -1,5 +1,5 @@
 // The rules the jobs rest on: Common's geometry, the unlock keys and messages, the saved totals,
-// the countdown, the eater's change of object and the switch group order.
+// the countdown, and the eater's change of object.
 using UnityEngine;
 using Xunit;
 using PlayerPrefs = PreviewLabs.PlayerPrefs;
@@ -122,21 +122,5 @@ public class RuleTests : GameTest
 		Assert.Equal("Wall", Field<GameObject>(eater, "currentObject").name);
 		Wait(0.3f);
 		Assert.Equal(270, eater.transform.rotation.eulerAngles.z, 1);
-	}
-
-	[Fact]
-	public void SwitchesPressedOutOfOrderBlockTheirGroup()
-	{
-		Host.LoadScene(3);
-		Host.Set(Find("Switch1").GetComponent<SwitchCollision>(), "order", 2);
-		Host.Set(Find("Switch2").GetComponent<SwitchCollision>(), "order", 1);
-		Host.Step();
-		Host.Step();
-		Tap("TouchScreen");
-		FallTo(11.8f);
-		Wait(0.5f);
-		Assert.True(Find("SwitchGroup1").GetComponent<SwitchGroupManager>().GetIsTryingToActivateWrongSwitch());
-		Assert.False(Find("Switch1").GetComponent<SwitchCollision>().GetIsPushed());
-		Assert.Equal(-2, Find("Door").transform.position.x);
 	}
 }

@@ -22,6 +22,9 @@ public class SpriteBase : SpriteRoot
 	public float[] animLengths = new float[0];
 	/// <summary>Which numbered animations loop: they go on animating until another is played.</summary>
 	public bool[] animLoops = new bool[0];
+	/// <summary>Whether the default animation plays from the start.</summary>
+	public bool playAnimOnStart;
+	public int defaultAnim;
 	int current;
 	float elapsed;
 	bool playing, paused;
@@ -36,6 +39,7 @@ public class SpriteBase : SpriteRoot
 	public void PauseAnim() { paused = true; }
 	public void UnpauseAnim() { paused = false; }
 
+	void Start() { if (playAnimOnStart) PlayAnim(defaultAnim); }
 	void Update() { if (playing && !paused) elapsed += Time.deltaTime; }
 }
 
