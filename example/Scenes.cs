@@ -123,7 +123,7 @@ public static class Scenes
 
 		saphir = Obj("Saphir", null, 0, 0, "Saphir");
 		saphir.layer = SaphirLayer;
-		Add<SphereCollider>(saphir, "isTrigger", true, "radius", 0.2f);
+		Add<SphereCollider>(saphir, "isTrigger", true);
 		Add<Rigidbody>(saphir, "isKinematic", true);
 		Sprite(saphir, 0.5f, 0.5f, 0.5f);
 		Sound(saphir, 0.5f);
@@ -475,7 +475,7 @@ public static class Scenes
 		GameObject room = block.transform.parent.gameObject;
 		Solid("EaterBlock", "Object", -5, 5, 2, 1, room);
 		Eater(-5, 5.5f, false, 1);
-		Place(saphir, "Saphir", -4.3f, 5.7f);
+		Place(saphir, "Saphir", -3.9f, 5.7f);
 
 		GameObject path = Obj("GhostPath");
 		Add<iTweenPath>(path, "pathName", "GhostPath", "nodes", new List<Vector3> { new Vector3(4, 7, 0), new Vector3(5, 9, 0), new Vector3(4, 11, 0) });

@@ -17,7 +17,7 @@ public class TrapTests : GameTest
 	public void J31_Eater()
 	{
 		Launch(Scenes.Level2);
-		GameObject eater = Find("Eater"), saphir = SaphirNear(-4.3f);
+		GameObject eater = Find("Eater"), saphir = SaphirNear(-3.9f);
 		float x = eater.transform.position.x;
 		Wait(0.5f);
 		Assert.True(eater.transform.position.x > x);
@@ -158,8 +158,9 @@ public class TrapTests : GameTest
 	{
 		Launch(Scenes.Level2);
 		GameObject eater = Find("Eater");
-		Play("wait 3.5;hold;wait 0.9");
+		Play("wait 3.5;hold;wait 0.5");
 		Assert.True(DiamondCollision.Instance.GetIsCollidedPlayer());
+		for (int i = 0; i < 50 && Field<GameObject>(eater.GetComponent<EaterBehaviour>(), "currentObject").name != "Wall"; i++) Host.Step();
 		Assert.Equal("Wall", Field<GameObject>(eater.GetComponent<EaterBehaviour>(), "currentObject").name);
 		float x = eater.transform.position.x;
 		Wait(1);
