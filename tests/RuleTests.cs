@@ -1,5 +1,5 @@
 // The rules the jobs rest on: Common's geometry, the unlock keys and messages, the saved totals,
-// the countdown, and the eater's change of object.
+// the countdown, the eater's change of object and the switch group order.
 using UnityEngine;
 using Xunit;
 using PlayerPrefs = PreviewLabs.PlayerPrefs;
@@ -122,5 +122,20 @@ public class RuleTests : GameTest
 		Assert.Equal("Wall", Field<GameObject>(eater, "currentObject").name);
 		Wait(0.3f);
 		Assert.Equal(270, eater.transform.rotation.eulerAngles.z, 1);
+	}
+
+	[Fact]
+	public void ASwitchTouchedAsItsTurnComesIsNotWrong()
+	{
+		Host.LoadScene(3);
+		Find("Switch2").transform.position = new Vector3(0, 16.9f, 0);
+		Host.Step();
+		Host.Step();
+		Tap("TouchScreen");
+		FallTo(15.5f);
+		Wait(0.1f);
+		Assert.False(Find("SwitchGroup1").GetComponent<SwitchGroupManager>().GetIsTryingToActivateWrongSwitch());
+		Assert.True(Find("Switch2").GetComponent<SwitchCollision>().GetIsPushed());
+		Assert.True(Find("Door").GetComponent<DoorMovement>().GetIsMoving());
 	}
 }
