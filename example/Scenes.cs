@@ -504,12 +504,7 @@ public static class Scenes
 		Place(saphir, "Saphir", 3.5f, 3.3f);
 		Switches(new Vector3(0, 17), new Vector3(0, 16), door, switchSpikes);
 
-		GameObject wind = Obj("Wind", null, 0, 6.5f, "Wind");
-		Box(wind, 3, 2, true);
-		Add<ParticleEmitter>(wind);
-		wind.layer = ElementLayer;
-		Sound(wind).loop = true;
-		Add<WindBehaviour>(wind, "windForce", new Vector3(5, 0, 0));
+		Add<WindBehaviour>(Zone("Wind", 0, 6.5f, 3, 2), "windForce", new Vector3(5, 0, 0));
 		Add<WheelBehaviour>(Obj("Wheel", null, 5, 2, "Wheel"), "speed", 90f);
 	}
 
@@ -532,12 +527,18 @@ public static class Scenes
 			"speedD", 2f, "distanceD", 2f, "waitingTimeInD", 0.5f, "waitingTimeOutD", 0.5f);
 		Solid("Wall", "Wall", 3.5f, 16, 0.5f, 2, movingWall);
 
-		GameObject waterfall = Obj("Waterfall", null, -3.5f, 11, "Waterfall");
-		Box(waterfall, 2, 3, true);
-		Add<ParticleEmitter>(waterfall);
-		waterfall.layer = ElementLayer;
-		Sound(waterfall).loop = true;
-		Add<WaterfallBehaviour>(waterfall);
+		Add<WaterfallBehaviour>(Zone("Waterfall", -3.5f, 11, 2, 3));
+	}
+
+	/// <summary>A wind or waterfall zone: a trigger with its particles and its looping sound.</summary>
+	static GameObject Zone(string tag, float x, float y, float w, float h)
+	{
+		GameObject zone = Obj(tag, null, x, y, tag);
+		Box(zone, w, h, true);
+		Add<ParticleEmitter>(zone);
+		zone.layer = ElementLayer;
+		Sound(zone).loop = true;
+		return zone;
 	}
 
 	static EaterBehaviour Eater(float x, float y, bool goBackOnWall, float speed)

@@ -1,7 +1,8 @@
 // Stand-in for the game engine's physics (UnityEngine): box and sphere colliders with world
 // bounds, overlap queries, rigidbodies moved by velocity and gravity, character joints kept at
-// their first length, trigger and collision messages, and moving spheres pushed back out of the
-// static solids they entered. There is no other collision response.
+// their first length, trigger and collision messages (none between joined bodies or between layers
+// the collision matrix keeps apart), and moving spheres pushed back out of the static solids they
+// entered. There is no other collision response.
 using System;
 using System.Collections.Generic;
 
@@ -123,15 +124,11 @@ namespace UnityEngine
 		/// <summary>The project's collision matrix: two layers whose objects send each other no messages.</summary>
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
 		{
-			int key = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
-			if (ignore) ignoredLayers.Add(key); else ignoredLayers.Remove(key);
+			if (ignore) ignoredLayers.Add(LayerPair(layer1, layer2)); else ignoredLayers.Remove(LayerPair(layer1, layer2));
 		}
 
-		static bool Ignored(Collider a, Collider b)
-		{
-			int la = a.gameObject.layer, lb = b.gameObject.layer;
-			return ignoredLayers.Contains(Math.Min(la, lb) * 32 + Math.Max(la, lb));
-		}
+		static int LayerPair(int a, int b) { return Math.Min(a, b) * 32 + Math.Max(a, b); }
+		static bool Ignored(Collider a, Collider b) { return ignoredLayers.Contains(LayerPair(a.gameObject.layer, b.gameObject.layer)); }
 
 		// As in the engine, bodies joined by a CharacterJoint do not collide with each other.
 		static bool Joined(Rigidbody a, Rigidbody b)
