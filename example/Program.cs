@@ -85,6 +85,7 @@ public static class Program
 		{
 			s.AppendLine("player: " + PlayerPosition.Instance.transform.position + ", rope pieces: " + (RopeManager.pieces == null ? 0 : RopeManager.pieces.Count));
 			s.AppendLine("saphirs caught: " + WinningGame.Instance.GetSaphirCaught() + (WinningGame.Instance.GetHasWon() ? ", won" : "") + (WinningGame.Instance.GetHasLost() ? ", lost" : ""));
+			foreach (GameObject go in GameObject.FindGameObjectsWithTag("Spear")) s.AppendLine(go.name + ": " + go.transform.position);
 		}
 		return s.ToString();
 	}

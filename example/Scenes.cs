@@ -8,7 +8,7 @@ public static class Scenes
 	public const string Level1 = "U01_T00_L001p", Level2 = "U01_T00_L002p", Level3 = "U01_T01_L003p";
 	/// <summary>Layers, as the project's settings name them: the player and the diamond out of the masks of
 	/// PlayerPosition and EaterBehaviour; saphirs as SaphirCollision.RePop puts them; counters as WinningGame does;
-	/// rope pieces as RopeManager does.</summary>
+	/// ghosts, hot balls, wind and the waterfall out of EaterBehaviour's mask; rope pieces as RopeManager does.</summary>
 	public const int PlayerLayer = 12, SaphirLayer = 17, CounterLayer = 9, ElementLayer = 14, PieceLayer = 8, LastRopeLayer = 10;
 	static GameObject globalController, text, timer, saphir, diamond, piece, fx, loadingScreen, blackScreen;
 	static GameObject[] intros;
@@ -400,7 +400,7 @@ public static class Scenes
 			With(tutorialManager, "timerText", TutorialText("TimerText", tutorialManager), "gyroText", TutorialText("GyroText", tutorialManager));
 		}
 		With(touchManager, "timerTuto", tutoText, "gravityTuto", tutoText, "upTuto", upTuto,
-			"diamondTuto", plainTuto, "highlightPanel", plainTuto, "spikesTuto", tutoText);
+			"diamondTuto", plainTuto, "highlightPanel", plainTuto, level == 3 ? "switchTuto" : "spikesTuto", tutoText);
 
 		Add<GravityController>(Obj("GravityController"));
 		Add<AndroidGravity>(Obj("AndroidGravity"));
@@ -521,7 +521,7 @@ public static class Scenes
 		Switches(new Vector3(0, 14), new Vector3(0, 15), door);
 		Solid("SqueezeBlock", "Object", 4.5f, 6.5f, 1, 4, room);
 
-		GameObject movingWall = Obj("MovingWall", null, 3.5f, 16);
+		GameObject movingWall = Obj("MovingWall", null, 3.5f, 16, "Spear");
 		Add<WallMovement>(movingWall, "speedmax", 0f, "distance", 0f);
 		Add<BackAndForthMovement>(movingWall, "startTime", 1f, "speed", 1f, "distance", 1.5f, "waitingTimeIn", 1f, "waitingTimeOut", 1f,
 			"speedD", 2f, "distanceD", 2f, "waitingTimeInD", 0.5f, "waitingTimeOutD", 0.5f);
@@ -581,6 +581,7 @@ public static class Scenes
 	static GameObject HotBall(string name, float x, float y)
 	{
 		GameObject ball = Obj(name, null, x, y, "Hot_Ball");
+		ball.layer = ElementLayer;
 		ball.transform.localScale = new Vector3(0.6f, 0.6f, 0.6f);
 		Add<SphereCollider>(ball);
 		Add<Rigidbody>(ball);

@@ -75,6 +75,10 @@ public class LevelTests : GameTest
 		float x = Find("Tuto(Clone)").transform.position.x;
 		Wait(2);
 		Assert.NotEqual(x, Find("Tuto(Clone)").transform.position.x);
+
+		Launch(Scenes.Level3);
+		Assert.Contains("Use your rope to trigger the switch", Texts());
+		Assert.DoesNotContain("Avoid the spikes !", Texts());
 	}
 
 	[Fact]
@@ -385,6 +389,13 @@ public class LevelTests : GameTest
 		Assert.False(Find("HotBall").rigidbody.isKinematic);
 		Wait(0.5f);
 		Assert.NotEqual(wheel, Find("Wheel").transform.rotation.eulerAngles.z);
+
+		Launch(Scenes.Level3);
+		Wait(1.5f);
+		Tap("PauseButton");
+		float wall = Find("MovingWall").transform.position.x;
+		Wait(1);
+		Assert.Equal(wall, Find("MovingWall").transform.position.x);
 	}
 
 	[Fact]

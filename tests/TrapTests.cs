@@ -28,6 +28,8 @@ public class TrapTests : GameTest
 		Assert.False(saphir.active);
 		Wait(0.1f);
 		Assert.Equal(3, eater.GetComponent<PackedSprite>().CurAnimIndex);
+		Wait(10);
+		Assert.True(eater.transform.position.x > Find("HotBall").transform.position.x);
 
 		Restart();
 		Launch(Scenes.Level2);
@@ -111,9 +113,9 @@ public class TrapTests : GameTest
 		Restart();
 		Launch(Scenes.Level3);
 		Transform wall = Find("MovingWall").transform;
-		Wait(2.4f);
-		Assert.Equal(5f, wall.position.x, 1);
 		Wait(2.6f);
+		Assert.Equal(5f, wall.position.x, 1);
+		Wait(2.5f);
 		Assert.Equal(3.5f, wall.position.x, 1);
 		Restart();
 		Launch(Scenes.Level3);
