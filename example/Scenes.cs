@@ -489,7 +489,7 @@ public static class Scenes
 		GameObject hanging = HotBall("SuspendedHotBall", 2.5f, 10);
 		Add<SuspendedHotBallMovement>(hanging, "pivot", pivot);
 		Place(saphir, "Saphir", 3.6f, 10.5f);
-		Add<SuspendedHotBallMovement>(HotBall("HotBall", 5, 18)).enabled = false;
+		Add<SuspendedHotBallMovement>(HotBall("HotBall", 4.9f, 17.7f)).enabled = false;
 
 		GameObject spear = Spikes("Spear", -5.5f, 17.5f);
 		spear.tag = "Spear";

@@ -55,6 +55,8 @@ public class AndroidGravity : MonoBehaviour
 				gravity = new Vector3(-1*Input.acceleration.x, -1*Input.acceleration.y, 0);
 				break;
 			}
+		default:
+			return;
 		}
 		
 		allGravities.Add(gravity);

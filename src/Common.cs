@@ -155,7 +155,7 @@ public static class Common {
             return Mathf.Sign(p2.y - p1.y) * 10000f;
         }
         if (res == 0)
-            return LinearFunction(p1 + new Vector3(0,-0.000001f, 0), p2);
+            return LinearFunction(p1 + new Vector3(0,-Mathf.Max(0.000001f, Mathf.Abs(p1.y) * 0.000001f), 0), p2);
         return res;
     }
 

@@ -49,6 +49,7 @@ public class DoorDetacher : MonoBehaviour
 				if (door != ((GameObject)PivotsManager.pivots[i]).GetComponent<PieceBehaviour>().GetCollidedDoor())
 				{
 					lastPivot = (GameObject)PivotsManager.pivots[i];
+					break;
 				}
 			}
 		}
@@ -68,6 +69,7 @@ public class DoorDetacher : MonoBehaviour
 				if (door != ((GameObject)PivotsManager.pivots[i]).GetComponent<PieceBehaviour>().GetCollidedDoor())
 				{
 					nextPivot = (GameObject)PivotsManager.pivots[i];
+					break;
 				}
 			}
 		}

@@ -239,12 +239,14 @@ public class EaterBehaviour:MonoBehaviour
 			if(this.transform.position.y<currentObject.collider.bounds.max.y+cornerSize && this.transform.position.y>currentObject.collider.bounds.min.y-cornerSize)
 			{
                 float rotBefore = this.transform.rotation.z;
+                float angleBefore = this.transform.rotation.eulerAngles.z / DIV_180_PI;
 				transform.RotateAround(point,Vector3.back,-speedRotate*Time.deltaTime);
                 float rotAfter = this.transform.rotation.z;
+                float angleAfter = this.transform.rotation.eulerAngles.z / DIV_180_PI;
 				switch(nextObject.tag)
 				{
 				case "Ground":
-                        if ((GroundMovement.Instance.GetGottaMove() && (rotBefore >= 0 && rotAfter < 0) || (rotBefore <= 0 && rotAfter > 0)))
+                        if (GroundMovement.Instance.GetGottaMove() && ((rotBefore >= 0 && rotAfter < 0) || (rotBefore <= 0 && rotAfter > 0)))
                         {
                             this.transform.rotation = Quaternion.identity;
                         }
@@ -260,8 +262,8 @@ public class EaterBehaviour:MonoBehaviour
 						if(nextObject.transform.position.x>0)
 						{
 							if(nextObject.transform.parent.GetComponent<WallMovement>().GetGottaMove())
-								if((rotBefore >= PI_1_2 && rotAfter < PI_1_2) || (rotBefore <= PI_1_2 && rotAfter > PI_1_2)){
-									this.transform.rotation = Quaternion.Euler(0,0,PI_1_2);
+								if((angleBefore >= PI_1_2 && angleAfter < PI_1_2) || (angleBefore <= PI_1_2 && angleAfter > PI_1_2)){
+									this.transform.rotation = Quaternion.Euler(0,0,PI_1_2 * DIV_180_PI);
 								}
 							if(posOnObject==PositionType.LeftTop || posOnObject==PositionType.LeftBottom){
 								if(this.transform.position.x>nextObject.collider.bounds.min.x){
@@ -273,8 +275,8 @@ public class EaterBehaviour:MonoBehaviour
 						else if(nextObject.transform.position.x<0)
 						{
 							if(nextObject.transform.parent.GetComponent<WallMovement>().GetGottaMove())
-								if((rotBefore >= PI_3_2 && rotAfter < PI_3_2) || (rotBefore <= PI_3_2 && rotAfter > PI_3_2)){
-                                this.transform.rotation = Quaternion.Euler(0,0,PI_3_2);
+								if((angleBefore >= PI_3_2 && angleAfter < PI_3_2) || (angleBefore <= PI_3_2 && angleAfter > PI_3_2)){
+                                this.transform.rotation = Quaternion.Euler(0,0,PI_3_2 * DIV_180_PI);
 								}
 							if(posOnObject==PositionType.RightTop || posOnObject==PositionType.RightBottom){
 								if(this.transform.position.x>nextObject.collider.bounds.max.x){
@@ -383,7 +385,7 @@ public class EaterBehaviour:MonoBehaviour
 							else
 								if(cols[i].collider.bounds.max.x==currentObject.collider.bounds.max.x)
 								{
-									if((clockwise&&cols[i].collider.bounds.min.y<currentObject.collider.bounds.min.y)||(!clockwise||cols[i].collider.bounds.max.y>currentObject.collider.bounds.max.y))
+									if((clockwise&&cols[i].collider.bounds.min.y<currentObject.collider.bounds.min.y)||(!clockwise&&cols[i].collider.bounds.max.y>currentObject.collider.bounds.max.y))
 									{
 										nextObject=cols[i].gameObject;
 										passed=true;
@@ -407,7 +409,7 @@ public class EaterBehaviour:MonoBehaviour
 						}
 						else if(cols[i].collider.bounds.min.x==currentObject.collider.bounds.min.x)
 						{
-							if((clockwise&&cols[i].collider.bounds.max.y>currentObject.collider.bounds.max.y)||(!clockwise||cols[i].collider.bounds.min.y<currentObject.collider.bounds.min.y))
+							if((clockwise&&cols[i].collider.bounds.max.y>currentObject.collider.bounds.max.y)||(!clockwise&&cols[i].collider.bounds.min.y<currentObject.collider.bounds.min.y))
 							{
 								nextObject=cols[i].gameObject;
 								passed=true;
@@ -433,7 +435,7 @@ public class EaterBehaviour:MonoBehaviour
 							else
 								if(cols[i].collider.bounds.max.y==currentObject.collider.bounds.max.y)
 								{
-									if((clockwise&&cols[i].collider.bounds.max.x>currentObject.collider.bounds.max.x)||(!clockwise||cols[i].collider.bounds.min.x<currentObject.collider.bounds.min.x))
+									if((clockwise&&cols[i].collider.bounds.max.x>currentObject.collider.bounds.max.x)||(!clockwise&&cols[i].collider.bounds.min.x<currentObject.collider.bounds.min.x))
 									{
 										nextObject=cols[i].gameObject;
 										passed=true;
@@ -454,7 +456,7 @@ public class EaterBehaviour:MonoBehaviour
 						else
 							if(cols[i].collider.bounds.min.y==currentObject.collider.bounds.min.y)
 						{
-							if((clockwise&&cols[i].collider.bounds.min.x<currentObject.collider.bounds.min.x)||(!clockwise||cols[i].collider.bounds.max.x>currentObject.collider.bounds.max.x))
+							if((clockwise&&cols[i].collider.bounds.min.x<currentObject.collider.bounds.min.x)||(!clockwise&&cols[i].collider.bounds.max.x>currentObject.collider.bounds.max.x))
 							{
 								nextObject=cols[i].gameObject;
 								passed=true;

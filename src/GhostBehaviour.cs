@@ -27,7 +27,7 @@ public class GhostBehaviour : MonoBehaviour
 	void Update ()
 	{
 		//Calculus of the current angle
-		currentAngle = transform.rotation.eulerAngles.z * DIV_180_PI;
+		currentAngle = transform.rotation.eulerAngles.z / DIV_180_PI;
 		FrightPlayer ();
 	}
 

@@ -65,6 +65,7 @@ public class HotBallCollision : MonoBehaviour
 
 					//Play sound destruction
 					MenuBehaviour.Instance.GetSoundManager ().PlayCrushedObject ();
+					break;
 
 				} else if (GetComponent<SuspendedHotBallMovement> ().enabled) {
 					//The hotball checks the object colliding only if he is in mid air
@@ -83,6 +84,7 @@ public class HotBallCollision : MonoBehaviour
 
 						//Play sound destruction
 						MenuBehaviour.Instance.GetSoundManager ().PlayCrushedObject ();
+						break;
 					}
 				}
 			}

@@ -96,7 +96,7 @@ public class IntroScreenMovement : MonoBehaviour {
 			                                "easetype", iTween.EaseType.easeInOutSine));
 			timer = 1.0f;
 		}
-		else if(Time.timeSinceLevelLoad > begenningWaitTime + waitTimeAtStart){
+		else if(isReachedPos == false && Time.timeSinceLevelLoad > begenningWaitTime + waitTimeAtStart){
 			switch(direction){
 			
 			case DIRECTION.UP:

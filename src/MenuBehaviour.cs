@@ -546,7 +546,7 @@ public class MenuBehaviour : MonoBehaviour {
 				go.rigidbody.isKinematic = false;
 				specificGravity = go.GetComponent<SpecificGravity>();
 				specificGravity.enabled = true;
-				specificGravity.SaveVelocity();
+				specificGravity.RestartVelocity();
 			}
 		}
 

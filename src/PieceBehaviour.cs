@@ -238,6 +238,8 @@ public class PieceBehaviour : MonoBehaviour
 			}
 			RopeManager.Instance.PlayRopeSound();
 			
+			if (collidedDoor != null)
+				collidedDoor.GetComponent<DoorMovement>().GetRopePieceOnDoor().Remove(gameObject);
 			collidedDoor = null;
 			
 			if (col.gameObject.tag == "Door")

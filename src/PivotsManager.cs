@@ -59,7 +59,7 @@ public class PivotsManager : MonoBehaviour
 		float magnitudeP =(currentPivot.transform.position-((GameObject)pivots[pivots.Count-2]).transform.position).magnitude;
 		float angleTargeted; //trigo: angle entre verticale (axe des ordonnées) et la droite player-ancien pivot
 		Vector3 prospectiveArrival;
-		if(magnitudeP==0)
+		if(magnitudeP==0 && pivots.Count>2)
 		{
 		if(Debug.isDebugBuild) { 
 		Debug.Log("contournement bug distance null entre pivots, nb de pivots : " + pivots.Count );
@@ -90,7 +90,7 @@ else
 		
 		int posActualPivotToObj = Common.IntPositionToObject(currentPivot.transform.position, objectCol);
 		int posProspectiveArrivalToObj = Common.IntPositionToObject(prospectiveArrival, objectCol);
-		if(posActualPivotToObj==posProspectiveArrivalToObj || (posActualPivotToObj+1)%8==posProspectiveArrivalToObj || (posActualPivotToObj-1)%8==posProspectiveArrivalToObj)
+		if(posActualPivotToObj==posProspectiveArrivalToObj || (posActualPivotToObj+1)%8==posProspectiveArrivalToObj || (posActualPivotToObj+7)%8==posProspectiveArrivalToObj)
 		{
 		if(prospectiveSqrDistFromObj>actualSqrDistFromObj) { return true;} // KEEPING AWAY FROM LAST PIVOT 
 		}

@@ -18,7 +18,7 @@ public class PlayerFrightened : MonoBehaviour {
 	private void Stop() {
 		var _hasProtection = false;
 
-		if(!_hasProtection && !WinningGame.Instance.GetHasLost())
+		if(!_hasProtection && !WinningGame.Instance.GetHasLost() && !PlayerBehaviour.Instance.GetIsDead())
 			PlayerPosition.Instance.enabled = true;
 
 		// Avoid ugly transition between collide ghost animation and running animation

@@ -65,9 +65,9 @@ public class ScreenRotation : MonoBehaviour
 
 	private void Gravity()
 	{
-		if( mousePositionOfScreenCenter.x == 0.0f)
+		if( mousePositionOfScreenCenter.x == screenCenter.x)
 		{
-			if(mousePositionOfScreenCenter.y > 0.0f)
+			if(mousePositionOfScreenCenter.y > screenCenter.y)
 			{
 				SetGravity(0.0f, -1*gravityOnY);
 			}
@@ -76,15 +76,15 @@ public class ScreenRotation : MonoBehaviour
 				SetGravity(0.0f, gravityOnY);
 			}
 		}
-		else if(mousePositionOfScreenCenter.y == 0.0f)
+		else if(mousePositionOfScreenCenter.y == screenCenter.y)
 		{
-			if(mousePositionOfScreenCenter.x > 0.0f)
+			if(mousePositionOfScreenCenter.x > screenCenter.x)
 			{
-				SetGravity(-1*gravityOnY, 0.0f);
+				SetGravity(gravityOnY, 0.0f);
 			}
 			else
 			{
-				SetGravity(gravityOnY, 0.0f);
+				SetGravity(-1*gravityOnY, 0.0f);
 			}
 		}
 		else

@@ -35,8 +35,8 @@ public class SpecificGravity : MonoBehaviour
 
 	}
 	
-	//Update is called once per frame
-	void Update ()
+	//FixedUpdate is called once per physics step
+	void FixedUpdate ()
 	{
 		//Apply specifc gravity
 		rigidbody.AddForce (Physics.gravity * G);
