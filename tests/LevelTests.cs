@@ -124,6 +124,17 @@ public class LevelTests : GameTest
 		Wait(0.1f);
 		Assert.Equal(0, ScreenRotation.Instance.GetAngle());
 		Assert.Equal(-20, Physics.gravity.y, 1);
+		Host.SetKey(KeyCode.LeftControl, false);
+		Input.mousePosition = new Vector3(0, Screen.height / 2f, 0);
+		Wait(0.1f);
+		Assert.Equal(new Vector3(20, 0, 0), Physics.gravity);
+
+		Restart();
+		Host.Platform = RuntimePlatform.WindowsPlayer;
+		Launch(Scenes.Level1);
+		Wait(0.3f);
+		Assert.Equal(new Vector3(0, -20, 0), AndroidGravity.Instance.GetGravity());
+		Assert.Equal(0, Field<float>(PlayerPosition.Instance, "gravityAngle"), 2);
 
 		Restart();
 		Host.Platform = RuntimePlatform.Android;

@@ -65,12 +65,14 @@ public class MenuTests : GameTest
 	public void J4_ChooseAUniverse()
 	{
 		Load(0);
+		// An intro that waits longer at its place than at its start still ends.
+		Host.Set(Field<GameObject>(MenuBehaviour.Instance, "introScreenU01").GetComponent<IntroScreenMovement>(), "waitTimeAtEnd", 2f);
 		Tap("U01");
 		Assert.False(Find("FirstPanel"));
 		Assert.True(Find("IntroScreenU01(Clone)"));
 		Wait(1.1f);
 		Assert.Equal(1, Find("Cine").GetComponent<AudioSource>().playCount);
-		Wait(5);
+		Wait(6);
 		Assert.Equal("U01", Current().name);
 		Assert.True(Find("U01"));
 		Assert.False(Find("IntroScreenU01(Clone)"));

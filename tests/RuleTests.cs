@@ -1,5 +1,7 @@
 // The rules the jobs rest on: Common's geometry, the unlock keys and messages, the saved totals,
-// the countdown, the eater's change of object and the switch group order.
+// the countdown, the eater's change of object, the switch group order and the rope's pivots.
+using System.Collections;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using PlayerPrefs = PreviewLabs.PlayerPrefs;
@@ -37,6 +39,7 @@ public class RuleTests : GameTest
 		Assert.Equal(new Vector3(1, 1, 0), Common.LineLineIntersection(1, 0, -1, 2));
 		Assert.Equal(10000, Common.LinearFunction(Vector3.zero, new Vector3(0, 3, 0)));
 		Assert.True(Common.LinearFunction(Vector3.zero, new Vector3(1, 0, 0)) > 0);
+		Assert.True(Common.LinearFunction(new Vector3(0, 40, 0), new Vector3(2, 40, 0)) > 0);
 	}
 
 	[Fact]
@@ -122,6 +125,64 @@ public class RuleTests : GameTest
 		Assert.Equal("Wall", Field<GameObject>(eater, "currentObject").name);
 		Wait(0.3f);
 		Assert.Equal(270, eater.transform.rotation.eulerAngles.z, 1);
+
+		// Onto a wall that is closing in, the eater's turn stops at the wall's angle.
+		Restart();
+		Launch(Scenes.Level2);
+		eater = Find("Eater").GetComponent<EaterBehaviour>();
+		Wait(3);
+		Find("WallLeft").GetComponent<WallMovement>().GotDiamantON();
+		float turned = 0;
+		for (int i = 0; i < 200 && Field<GameObject>(eater, "currentObject").name != "Wall"; i++, Host.Step())
+			turned = Mathf.Max(turned, eater.transform.rotation.eulerAngles.z);
+		Assert.InRange(turned, 260, 270.01f);
+	}
+
+	static object Call(object target, string method)
+	{
+		return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, null);
+	}
+
+	static GameObject Pivot(GameObject door, float x, float y)
+	{
+		GameObject pivot = new GameObject("Piece");
+		pivot.transform.position = new Vector3(x, y, 0);
+		pivot.AddComponent<PieceBehaviour>().collidedDoor = door;
+		return pivot;
+	}
+
+	[Fact]
+	public void ARopePieceOnADoorDetachesAlongTheNearestPivotsOffTheDoor()
+	{
+		GameObject door = new GameObject("Door");
+		GameObject[] p = { Pivot(null, 0, 20), Pivot(null, 0, 15), Pivot(door, 0, 10), Pivot(door, 0, 8), Pivot(null, 0, 6), Pivot(null, 0, 4) };
+		PivotsManager.pivots = new ArrayList(p);
+		DoorDetacher detacher = Host.Set(p[2].AddComponent<DoorDetacher>(), "door", door);
+		Call(detacher, "FindLastPivot");
+		Call(detacher, "FindNextPivot");
+		Assert.Same(p[1], detacher.lastPivot);
+		Assert.Same(p[4], detacher.nextPivot);
+	}
+
+	[Fact]
+	public void APivotIsLetGoWhenThePlayerSwingsAwayFromItsObject()
+	{
+		Load(Scenes.Level1);
+		GameObject box = new GameObject("Box");
+		box.transform.position = new Vector3(0, -5, 0);
+		BoxCollider collider = box.AddComponent<BoxCollider>();
+		collider.size = new Vector3(2, 2, 1);
+		PivotsManager manager = Find("PivotsManager").GetComponent<PivotsManager>();
+		// The pivot above the object's left half; the player swings over its right half.
+		GameObject top = Pivot(null, 0, 5), pivot = Pivot(null, -0.5f, -3.8f);
+		Host.Set(pivot.GetComponent<PieceBehaviour>(), "objectCol", collider);
+		PlayerPosition.Instance.transform.position = new Vector3(0.6f, -4, 0);
+		PivotsManager.pivots = new ArrayList { top, pivot };
+		Host.Set(manager, "currentPivot", pivot);
+		Assert.True((bool)Call(manager, "isKeepingAway"));
+		// Two pivots in the same place.
+		pivot.transform.position = top.transform.position;
+		Assert.False((bool)Call(manager, "isKeepingAway"));
 	}
 
 	[Fact]
