@@ -123,8 +123,8 @@ public class DiamondCollision : MonoBehaviour
 			}
 		}
 		
-		// The glint timer runs only once the diamond is parented and GetIsPause returns true.
-		if(transform.parent != null && MenuBehaviour.Instance && MenuBehaviour.Instance.GetIsPause())
+		// The glint timer runs only while the diamond is parented and the game is playing.
+		if(transform.parent != null && MenuBehaviour.Instance && MenuBehaviour.Instance.GetIsPlaying())
 		{
 			refletTime -= Time.deltaTime;
 			if(refletTime <= 0)

@@ -68,8 +68,8 @@ public class MenuBehaviour : MonoBehaviour {
 	
 	private bool launched; //VIENS DE JOUER UN NIVEAU
 	
-	private bool isPause = true; // if you invert it, you need to set isJustPause = true;
-	private bool isJustPause = true;
+	private bool isPlaying = true; // if you invert it, you need to set isJustPlaying = true;
+	private bool isJustPlaying = true;
 	private bool canDisplayPauseMenu;
 	private bool canPlayBack;
 	private bool isLoading;
@@ -374,8 +374,8 @@ public class MenuBehaviour : MonoBehaviour {
 			return;	
 		}
 		
-        isPause = !isPause;
-        if (isPause) {
+        isPlaying = !isPlaying;
+        if (isPlaying) {
 			
 			if (!pauseButton.controlIsEnabled) {
 				pauseButton.controlIsEnabled = true;
@@ -426,7 +426,7 @@ public class MenuBehaviour : MonoBehaviour {
 					soundManager.PlayPause();
 					canPlayBack = true;
 				} else {
-					isPause = true;
+					isPlaying = true;
 					
 					pauseButton.controlIsEnabled = false;
 					
@@ -480,8 +480,8 @@ public class MenuBehaviour : MonoBehaviour {
 	}
 	
 	public void JustPause() {
-		isJustPause = !isJustPause;
-		if (isJustPause) {
+		isJustPlaying = !isJustPlaying;
+		if (isJustPlaying) {
 			panelManager.BringIn("ButtonPause");
 			soundManager.PlayBack();
 			MusicManager.Instance.PlayMusic();
@@ -493,7 +493,7 @@ public class MenuBehaviour : MonoBehaviour {
 	}
 	
 	public void TouchScreen() {
-		if ((!launched && isJustPause) || (launched && isPause)) {
+		if ((!launched && isJustPlaying) || (launched && isPlaying)) {
 			TouchScreenManager.Instance.TouchScreen();
 		}
 	}
@@ -900,12 +900,12 @@ public class MenuBehaviour : MonoBehaviour {
 		backgroundMenu.animation.Play("Animation_fond_Title_Out");
 	}
 	
-	public bool GetIsPause() {
-		return isPause;
+	public bool GetIsPlaying() {
+		return isPlaying;
 	}
 	
-	public bool GetJustPause() {
-		return isJustPause;
+	public bool GetJustPlaying() {
+		return isJustPlaying;
 	}
 	
 	public UIPanelManager GetPanelManager () {

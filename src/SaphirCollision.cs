@@ -85,7 +85,7 @@ public class SaphirCollision : MonoBehaviour
 
 		//Animation of the saphir if no collision only
 		if (transform.parent != null
-			&& MenuBehaviour.Instance && MenuBehaviour.Instance.GetIsPause ()) {
+			&& MenuBehaviour.Instance && MenuBehaviour.Instance.GetIsPlaying ()) {
 			//To play randomly : checking each time update is called
 			refletTime -= Time.deltaTime;
 			if (refletTime <= 0) {

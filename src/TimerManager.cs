@@ -132,17 +132,17 @@ public class TimerManager : MonoBehaviour
 	void Update()
 	{
 		if (MenuBehaviour.Instance) {
-			if (MenuBehaviour.Instance.GetIsPause()) {
+			if (MenuBehaviour.Instance.GetIsPlaying()) {
 				UpdateRotation();
 			}
 		}
 
 		if (MenuBehaviour.Instance) {
-			if (!MenuBehaviour.Instance.GetIsPause() || WinningGame.Instance.GetHasWon() || WinningGame.Instance.GetHasLost()) {
+			if (!MenuBehaviour.Instance.GetIsPlaying() || WinningGame.Instance.GetHasWon() || WinningGame.Instance.GetHasLost()) {
 				pauseTime += Time.deltaTime;
 			}
 
-			if (MenuBehaviour.Instance.GetIsPause() 
+			if (MenuBehaviour.Instance.GetIsPlaying() 
 			    && !WinningGame.Instance.GetHasWon() 
 			    && !WinningGame.Instance.GetHasLost()) {
 				fpsList.Add(1 / Time.deltaTime);

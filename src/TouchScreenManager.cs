@@ -180,7 +180,7 @@ public class TouchScreenManager : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (MenuBehaviour.Instance 
-		    && (MenuBehaviour.Instance.GetIsPause() || state == TutoState.TouchScreen)) {
+		    && (MenuBehaviour.Instance.GetIsPlaying() || state == TutoState.TouchScreen)) {
 			switch(state) {
 			case TutoState.TouchScreen:
 				if (IsTouchingScreen()) {
