@@ -81,7 +81,7 @@ public class DiamondCollision : MonoBehaviour
 		
 		// Replaces the prefab reference with a hidden live copy, so OnTriggerEnter and the
 		// coroutine act on that copy.
-		text = (GameObject)Instantiate((text));
+		text = (GameObject)Instantiate(text);
 		SpriteText textSprite = text.GetComponentInChildren<SpriteText>();
 		textSprite.Text = Localization.Text(Localization.Id.DiamondCatched);
 		text.name = "HurryUp";

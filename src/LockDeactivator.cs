@@ -36,8 +36,8 @@ public class LockDeactivator : MonoBehaviour {
 	private void Lock () {
 		if (PreviewLabs.PlayerPrefs.GetInt(transform.parent.name+"_SaphirsCountToUnlock") != saphirNumberToUnlock)
 			PreviewLabs.PlayerPrefs.SetInt(transform.parent.name+"_SaphirsCountToUnlock", saphirNumberToUnlock);
-		if (PreviewLabs.PlayerPrefs.GetBool(nextButton.GetComponent<SceneButtonActivator>().GetIsUnlockedKey())) {
-			PreviewLabs.PlayerPrefs.SetBool(nextButton.GetComponent<SceneButtonActivator>().GetIsUnlockedKey(), false);
+		if (PreviewLabs.PlayerPrefs.GetBool(nextButton.GetIsUnlockedKey())) {
+			PreviewLabs.PlayerPrefs.SetBool(nextButton.GetIsUnlockedKey(), false);
 			nextButton.Deactivate();
 		}
 		PreviewLabs.PlayerPrefs.Flush();
@@ -57,7 +57,7 @@ public class LockDeactivator : MonoBehaviour {
 			parentUniverse.GetComponentInChildren<UIScrollList>().ScrollToItem(transform.parent.GetComponent<UIListItemContainer>(), 0);
 			yield return new WaitForSeconds(t);
 			panel.Dismiss();
-			PreviewLabs.PlayerPrefs.SetBool(nextButton.GetComponent<SceneButtonActivator>().GetIsUnlockedKey(), true);
+			PreviewLabs.PlayerPrefs.SetBool(nextButton.GetIsUnlockedKey(), true);
 			PreviewLabs.PlayerPrefs.Flush();
 			while (panel.IsTransitioning)
 				yield return null;

@@ -190,7 +190,7 @@ public class MenuBehaviour : MonoBehaviour {
 		
 		
 		if (GameObject.Find ("GlobalController") == null) {
-			(Instantiate (globalController) as GameObject).name = "GlobalController";
+			Instantiate (globalController).name = "GlobalController";
 			globalController.GetComponent<UniversPanelsLoader> ().Reset ();
 		}
         
@@ -500,7 +500,7 @@ public class MenuBehaviour : MonoBehaviour {
 	
 	private void EnableScripts () {
 		PlayerPosition.Instance.enabled = true;
-        (PlayerAnimManager.Instance.GetComponent<PackedSprite>() as PackedSprite).UnpauseAnim();
+        PlayerAnimManager.Instance.GetComponent<PackedSprite>().UnpauseAnim();
 
 		GroundMovement.Instance.enabled = true;
 		
@@ -568,7 +568,7 @@ public class MenuBehaviour : MonoBehaviour {
 
     private void DisableScripts() {
         PlayerPosition.Instance.enabled = false;
-        (PlayerAnimManager.Instance.GetComponent<PackedSprite>()as SpriteBase).PauseAnim();
+        PlayerAnimManager.Instance.GetComponent<PackedSprite>().PauseAnim();
 		
         GroundMovement.Instance.enabled = false;
 		

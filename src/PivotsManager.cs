@@ -63,7 +63,7 @@ public class PivotsManager : MonoBehaviour
 		{
 		if(Debug.isDebugBuild) { 
 		Debug.Log("contournement bug distance null entre pivots, nb de pivots : " + pivots.Count );
-			for(int j=0; j<pivots.Count; j++) { Debug.Log((string)(pivots[j].ToString())); }
+			for(int j=0; j<pivots.Count; j++) { Debug.Log(pivots[j].ToString()); }
 		
 		}
 			magnitudeP =(currentPivot.transform.position-((GameObject)pivots[pivots.Count-3]).transform.position).magnitude;

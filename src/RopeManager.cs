@@ -60,7 +60,7 @@ public class RopeManager : MonoBehaviour
 		}
 		isSettingRope = Common.IsSettingRope();
         float dist = (PlayerPosition.Instance.transform.position - ((GameObject)PivotsManager.pivots[PivotsManager.pivots.Count-1]).transform.position).magnitude;
-        int nbPieces = pieces.Count - 1 - pieces.IndexOf((GameObject)PivotsManager.pivots[PivotsManager.pivots.Count-1]);
+        int nbPieces = pieces.Count - 1 - pieces.IndexOf(PivotsManager.pivots[PivotsManager.pivots.Count-1]);
         if(PivotsManager.pivots.Count>0) {
             averageDistance = dist/nbPieces;
         }

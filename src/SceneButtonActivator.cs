@@ -22,7 +22,7 @@ public class SceneButtonActivator : MonoBehaviour {
 		if (PreviewLabs.PlayerPrefs.GetBool("isUnlockedAll"))
 			Activate();
 		else if (lastButton != null) {
-			lastButton.GetComponent<SceneButtonActivator>().SetKeys();
+			lastButton.SetKeys();
 			if (transform.parent.parent.name == "UPT" || PreviewLabs.PlayerPrefs.GetBool(GetIsUnlockedKey()))
 				Activate();
 			else if (PreviewLabs.PlayerPrefs.GetBool(lastButton.GetIsWonKey())) {

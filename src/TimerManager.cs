@@ -101,7 +101,7 @@ public class TimerManager : MonoBehaviour
 		// Instantiate
 		timer = (GameObject)Instantiate(timer);
 
-		timerSpriteText = timer.gameObject.GetComponent<SpriteText>();
+		timerSpriteText = timer.GetComponent<SpriteText>();
 		GravityController.Instance.SetTimer(timer);
 		timer.transform.position = position;
 		UpdateText();
@@ -214,8 +214,8 @@ public class TimerManager : MonoBehaviour
 		}
 
 		if (intRemainingTime <= maxRedTime 
-		    && timer.gameObject.renderer.material.color != Color.red) {
-			timer.gameObject.renderer.material.color = Color.red;
+		    && timer.renderer.material.color != Color.red) {
+			timer.renderer.material.color = Color.red;
 		}
 	}
 	

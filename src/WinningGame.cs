@@ -69,8 +69,8 @@ public class WinningGame : MonoBehaviour{
 
             if (Application.platform == RuntimePlatform.IPhonePlayer && !Common.ModeDemo && GameCenterBinding.isPlayerAuthenticated())
             {
-                GameCenterBinding.reportScore((long)(totalSaphirsGameCount), "SaphirsTotal");
-                GameCenterBinding.reportScore((long)(totalSaphirsLvlCount), "Saphirs" + Application.loadedLevelName.Substring(0,3));
+                GameCenterBinding.reportScore(totalSaphirsGameCount, "SaphirsTotal");
+                GameCenterBinding.reportScore(totalSaphirsLvlCount, "Saphirs" + Application.loadedLevelName.Substring(0,3));
             }
             
             MenuBehaviour.Instance.Pause();
