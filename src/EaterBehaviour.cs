@@ -5,9 +5,9 @@ using PositionType = Common.PositionType;
 
 public class EaterBehaviour:MonoBehaviour
 {
-	private const float DIV_180_PI = 57.295776f;
-	private const float PI_1_2 = 1.5707964f;
-	private const float PI_3_2 = 4.712389f;
+	private const float DIV_180_PI = 180f / Mathf.PI;
+	private const float PI_1_2 = Mathf.PI / 2;
+	private const float PI_3_2 = Mathf.PI * 3 / 2;
 	[SerializeField]
 	private bool _goBackOnWall;
 	[SerializeField]

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class GhostBehaviour : MonoBehaviour
 {
-	private const float DIV_180_PI = 57.295776f;
+	private const float DIV_180_PI = 180f / Mathf.PI;
 
 	//Speed at which the ghost will rotate to be vertical and its angle
 	[SerializeField]

@@ -79,7 +79,7 @@ public class LockDeactivator : MonoBehaviour {
 			PreviewLabs.PlayerPrefs.Flush();
 			int i;
 			int.TryParse(transform.parent.name.Substring(17,2), out i);
-			string unlockMessage = Localization.Text((Localization.Id) (13+i));
+			string unlockMessage = Localization.Text(Localization.Id.UnlockSecond + (i-2));
 			MenuBehaviour.Instance.StartCoroutine(MenuBehaviour.Instance.UnlockOkCoroutine(0, unlockMessage));
 		}
 		

@@ -801,7 +801,7 @@ public class MenuBehaviour : MonoBehaviour {
 						"_0" + j + "_SaphirsCountToUnlock", 
 						0);
 					PlayerPrefs.Flush();
-					return Localization.Text((Localization.Id)(13 + j));
+					return Localization.Text(Localization.Id.UnlockSecond + (j - 2));
 				}
 			}
 		}
@@ -820,7 +820,7 @@ public class MenuBehaviour : MonoBehaviour {
 				if (saphirsToUnlock > 0 && PlayerPrefs.GetInt("Univers_TotalSaphirs") >= saphirsToUnlock) {
 					PlayerPrefs.SetBool("U0"+ i + "_IsUnlocked", true);
 					PlayerPrefs.Flush();
-					return Localization.Text((Localization.Id)(22 + 2 * (i - 2)));
+					return Localization.Text(Localization.Id.UnlockAztec + 2 * (i - 2));
 				}
 			}
 		}

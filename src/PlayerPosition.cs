@@ -1226,9 +1226,9 @@ public class PlayerPosition : MonoBehaviour {
 	/// </summary>
 	private void PlayerGravityAngle() {
 		if(gravityAngle < PI_1_2 && currentAngle > PI_3_2) {
-			playerGravityAngle = gravityAngle + (Mathf.PI * 2 - currentAngle);
+			playerGravityAngle = gravityAngle + (PI_2 - currentAngle);
 		} else if(currentAngle < PI_1_2 && gravityAngle > PI_3_2) {
-			playerGravityAngle = currentAngle + (Mathf.PI * 2 - gravityAngle);
+			playerGravityAngle = currentAngle + (PI_2 - gravityAngle);
 		} else if(currentAngle > gravityAngle) {
 			playerGravityAngle = currentAngle - gravityAngle;
 		} else if(currentAngle < gravityAngle) {
@@ -1297,9 +1297,9 @@ public class PlayerPosition : MonoBehaviour {
 	/// value. Example: gravity 0.2, current 6.0 give −5.8, inside (−2π, −π), so +1.
 	/// </summary>
 	private void CalculateDirectionToReachPosition() {
-		if(0 < gravityAngle-currentAngle && gravityAngle-currentAngle < Mathf.PI || -2*Mathf.PI < gravityAngle-currentAngle && gravityAngle-currentAngle < -Mathf.PI) {
+		if(0 < gravityAngle-currentAngle && gravityAngle-currentAngle < Mathf.PI || -PI_2 < gravityAngle-currentAngle && gravityAngle-currentAngle < -Mathf.PI) {
 			directionToReachPosition = 1;
-		} else if(-Mathf.PI < gravityAngle-currentAngle && gravityAngle-currentAngle < 0 || Mathf.PI < gravityAngle-currentAngle && gravityAngle-currentAngle < 2*Mathf.PI) {
+		} else if(-Mathf.PI < gravityAngle-currentAngle && gravityAngle-currentAngle < 0 || Mathf.PI < gravityAngle-currentAngle && gravityAngle-currentAngle < PI_2) {
 			directionToReachPosition = -1;
 		}
 	}
