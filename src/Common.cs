@@ -30,21 +30,21 @@ public static class Common {
         float AP = P.magnitude;
         double OP = (new Vector2(0,AP) - P).sqrMagnitude;
         double OAB = P.sqrMagnitude;
-        float asin = Mathf.Acos((float)(1-OP/(2*OAB)));
-        if (float.IsNaN(asin))
+        float acos = Mathf.Acos((float)(1-OP/(2*OAB)));
+        if (float.IsNaN(acos))
         {
             if (1-OP/(2*OAB) < -1 || 1-OP/(2*OAB) > 1)
-                asin = Mathf.PI;
+                acos = Mathf.PI;
             else
-                asin = 0;
+                acos = 0;
         }
         if (B.x >= A.x)
         {
-            return (Mathf.PI - asin);
+            return (Mathf.PI - acos);
         }
         else
         {
-            return (Mathf.PI + asin);
+            return (Mathf.PI + acos);
         }
     }
     
@@ -90,8 +90,8 @@ public static class Common {
         float x, y;
         double A = a*a + 1;
         double B = -1*R*R;
-        float tmp = (float) (-4*A*B);
-        x = (float) (direction*Mathf.Sqrt(tmp) / (2*A));
+        float delta = (float) (-4*A*B);
+        x = (float) (direction*Mathf.Sqrt(delta) / (2*A));
         y = a * x;
         
         return new Vector3(x+C0.x,y+C0.y,C0.z);
@@ -99,9 +99,9 @@ public static class Common {
 
     public static Vector3 LineLineIntersection(float a1, float b1, float a2, float b2)
     {
-        float tmp = (b2 - b1)/(a1 - a2);
-        float y = a1 * tmp + b1;
-        return new Vector3(tmp,y,0);
+        float x = (b2 - b1)/(a1 - a2);
+        float y = a1 * x + b1;
+        return new Vector3(x,y,0);
     }
     
     public static Vector3 LineLineIntersection(GameObject o, Vector3 pos2)
@@ -281,23 +281,23 @@ public static class Common {
     public static PositionType PositionToObject(Vector3 pos1, GameObject object2)
     {
         Vector3 pos2 = object2.transform.position;
-        Vector3 tmp = pos1-pos2;
+        Vector3 offset = pos1-pos2;
         float ratio = object2.collider.bounds.size.y/object2.collider.bounds.size.x;
         if (pos1.x < pos2.x)
         {
-            if (tmp.y > -ratio*tmp.x)
+            if (offset.y > -ratio*offset.x)
                 return PositionType.TopLeft;
-            if (tmp.y > 0)
+            if (offset.y > 0)
                 return PositionType.LeftTop;
-            if (tmp.y < ratio*tmp.x)
+            if (offset.y < ratio*offset.x)
                 return PositionType.BottomLeft;
             return PositionType.LeftBottom;
         }
-        if (tmp.y > ratio*tmp.x)
+        if (offset.y > ratio*offset.x)
                 return PositionType.TopRight;
-            if (tmp.y > 0)
+            if (offset.y > 0)
                 return PositionType.RightTop;
-            if (tmp.y < -ratio*tmp.x)
+            if (offset.y < -ratio*offset.x)
                 return PositionType.BottomRight;
             return PositionType.RightBottom;
     }

@@ -491,8 +491,8 @@ public class PlayerPosition : MonoBehaviour {
 	/// the intercept comes from o's own position.
 	/// </summary>
 	private bool isAboveRope(GameObject o) {
-		float produit = Common.LinearFunction(o);
-		return transform.position.y > produit * transform.position.x + (o.transform.position.y - produit*o.transform.position.x);
+		float slope = Common.LinearFunction(o);
+		return transform.position.y > slope * transform.position.x + (o.transform.position.y - slope*o.transform.position.x);
 	}
 
 	/// <summary>
@@ -1091,7 +1091,7 @@ public class PlayerPosition : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Steps newPos around the last pivot toward the rest point oldPos, which lies distance away in
+	/// Steps newPos around the last pivot toward the rest point restPos, which lies distance away in
 	/// the direction of gravityAngle. The swing grows by 1.25 per step until
 	/// directionToReachPosition changes sign at the rest point, then brakes while stepping the
 	/// reversed way, and restarts from playerGravityAngle once under 0.1. Skipped when the rope is
@@ -1099,7 +1099,7 @@ public class PlayerPosition : MonoBehaviour {
 	/// </summary>
 	private void SwingAroundPivot() {
 		if(distance >= speedRotation * Time.fixedDeltaTime) {
-			Vector3 oldPos = new Vector3(distance * Mathf.Sin(gravityAngle), -1 * distance * Mathf.Cos(gravityAngle), 0) + ((GameObject)PivotsManager.pivots[PivotsManager.pivots.Count-1]).transform.position;
+			Vector3 restPos = new Vector3(distance * Mathf.Sin(gravityAngle), -1 * distance * Mathf.Cos(gravityAngle), 0) + ((GameObject)PivotsManager.pivots[PivotsManager.pivots.Count-1]).transform.position;
 
 			// Keeps the larger of the stored and the current gap, so playerGravityAngle holds the
 			// widest swing since the last restart.
@@ -1117,16 +1117,16 @@ public class PlayerPosition : MonoBehaviour {
 			if(speedRotation < 0.01f) {
 				speedRotation = 0.1f;
 			} else if(speedRotation < 0.1f) {
-				bool ok = isDecreasingSpeed;
+				bool wasDecreasingSpeed = isDecreasingSpeed;
 				isDecreasingSpeed = false;
 				if(gottaStopToSwing) {
 					gottaStopToSwing = false;
 				}
-				if(ok) PlayerGravityAngle();
+				if(wasDecreasingSpeed) PlayerGravityAngle();
 				resettingTime = Time.time;
 				speedRotation = playerGravityAngle / PI_1_16;
 			}
-			if(newPos != oldPos) {
+			if(newPos != restPos) {
 				int prevDirection = directionToReachPosition;
 				CalculateDirectionToReachPosition();
 				// Each crossing of the rest point toggles between growing and braking and restarts
@@ -1196,21 +1196,21 @@ public class PlayerPosition : MonoBehaviour {
 					if(currentAngle > Mathf.PI) {
 						if(gravityAngle > Mathf.PI) {
 							if(Mathf.Abs(currentAngle - gravityAngle) < precision) {
-								newPos = oldPos;
+								newPos = restPos;
 							}
 						} else {
 							if(Mathf.Abs(currentAngle - PI_2 - gravityAngle) < precision) {
-								newPos = oldPos;
+								newPos = restPos;
 							}
 						}
 					} else {
 						if(gravityAngle > Mathf.PI) {
 							if(Mathf.Abs(currentAngle - (gravityAngle - PI_2)) < precision) {
-								newPos = oldPos;
+								newPos = restPos;
 							}
 						} else {
 							if(Mathf.Abs(currentAngle - PI_2 - (gravityAngle - PI_2)) < precision) {
-								newPos = oldPos;
+								newPos = restPos;
 							}
 						}
 					}

@@ -171,19 +171,19 @@ public class SuspendedHotBallMovement : MonoBehaviour
 		{
 			// Resting point under gravity: gravityAngle 0 puts it distance straight below the
 			// pivot, and π/2 puts it distance to the +x side.
-			Vector3 newPosB = new Vector3(distance * Mathf.Sin(gravityAngle), -1.0f * distance * Mathf.Cos(gravityAngle), transform.position.z);
-			newPosB += pivot.transform.position;
+			Vector3 restPos = new Vector3(distance * Mathf.Sin(gravityAngle), -1.0f * distance * Mathf.Cos(gravityAngle), transform.position.z);
+			restPos += pivot.transform.position;
 
 			if (speedRotation != maxSpeedRotation)
 				speedRotation = maxSpeedRotation;
 
-			if (newPos != newPosB)
+			if (newPos != restPos)
 			{
 				// If the target is within one step, the ball snaps to it instead of overshooting.
-				if ((newPos - newPosB).sqrMagnitude < (speedRotation * Time.deltaTime) * (speedRotation * Time.deltaTime))
+				if ((newPos - restPos).sqrMagnitude < (speedRotation * Time.deltaTime) * (speedRotation * Time.deltaTime))
 				{
 					CalculateDirectionToReachPosition();
-					newPos = newPosB;
+					newPos = restPos;
 				}
 				else
 				{
@@ -208,8 +208,8 @@ public class SuspendedHotBallMovement : MonoBehaviour
 	{
 		if (distance >= speedRotation * Time.deltaTime)
 		{
-			Vector3 newPosB = new Vector3(distance * Mathf.Sin(gravityAngle), -1.0f * distance * Mathf.Cos(gravityAngle), transform.position.z);
-			newPosB += pivot.transform.position;
+			Vector3 restPos = new Vector3(distance * Mathf.Sin(gravityAngle), -1.0f * distance * Mathf.Cos(gravityAngle), transform.position.z);
+			restPos += pivot.transform.position;
 
 			// Keeps the larger of the old and new gap, so the amplitude never shrinks here. It is
 			// only recomputed when a slowing phase ends.
@@ -229,7 +229,7 @@ public class SuspendedHotBallMovement : MonoBehaviour
 			}
 			else if (speedRotation < 0.1f)
 			{
-				bool previousDirection = isDecreasingSpeed;
+				bool wasDecreasingSpeed = isDecreasingSpeed;
 				isDecreasingSpeed = false;
 
 				if (gottaStopToSwing)
@@ -237,7 +237,7 @@ public class SuspendedHotBallMovement : MonoBehaviour
 					gottaStopToSwing = false;
 				}
 
-				if (previousDirection)
+				if (wasDecreasingSpeed)
 				{
 					HotBallGravityAngle();
 				}
@@ -249,7 +249,7 @@ public class SuspendedHotBallMovement : MonoBehaviour
 				speedRotation = hotBallGravityAngle / PI_1_16;
 			}
 
-			if (newPos != newPosB)
+			if (newPos != restPos)
 			{
 				int previousDirection  = directionToReachPosition;
 
@@ -273,23 +273,23 @@ public class SuspendedHotBallMovement : MonoBehaviour
 				}
 
 				// Seconds since the last reset, used as the phase of the cosine rates below.
-				float angleVariation = Time.time - resettingTime;
+				float sinceReset = Time.time - resettingTime;
 
 				// With ropeLenghtFromPivot at 2 this is 0.125. Then 2/0.125² = 128 at t=0, which
 				// is clamped to 1.25, and the branch avoids cos(4t) near and past zero.
-				float ropeLenghtFromPivotCopy = ropeLenghtFromPivot / 16.0f;
+				float ratio = ropeLenghtFromPivot / 16.0f;
 				
-				if (ropeLenghtFromPivotCopy > 1.0f)
-					ropeLenghtFromPivotCopy = 1.0f;
+				if (ratio > 1.0f)
+					ratio = 1.0f;
 
 				//increase amount
-				if(angleVariation >= PI_1_8)
+				if(sinceReset >= PI_1_8)
 				{
 					increasingSpeedRate = 1.25f;
 				}
 				else
 				{
-					increasingSpeedRate = 2.0f / Mathf.Pow(ropeLenghtFromPivotCopy, 2.0f)/ Mathf.Cos(4.0f * angleVariation) ;
+					increasingSpeedRate = 2.0f / Mathf.Pow(ratio, 2.0f)/ Mathf.Cos(4.0f * sinceReset) ;
 				}
 
 				if (increasingSpeedRate > 1.25f)
@@ -303,7 +303,7 @@ public class SuspendedHotBallMovement : MonoBehaviour
 				}
 
 				//decrease amount
-				decreasingSpeedRate = Mathf.Cos(3.5f * angleVariation) - Mathf.Pow(0.025f * speedRotationBeforeDecreasing + (1.0f - Mathf.Pow(ropeLenghtFromPivotCopy, 0.35f)), 1.0f);
+				decreasingSpeedRate = Mathf.Cos(3.5f * sinceReset) - Mathf.Pow(0.025f * speedRotationBeforeDecreasing + (1.0f - Mathf.Pow(ratio, 0.35f)), 1.0f);
 
 				if(decreasingSpeedRate < 0.1f)
 				{
