@@ -301,7 +301,7 @@ public class PlayerPosition : MonoBehaviour {
 
 		SwitchMove();
 		// From here to the end of the step isSettingRope is true, so CanSlideOnObject,
-		// CollisionOnObject2 and CollisionOnPiece take their rope-setting branches; SwitchMove has
+		// CollisionOnObjectAndPiece and CollisionOnPiece take their rope-setting branches; SwitchMove has
 		// already read the input itself.
 		isSettingRope = true;
 		if(canMoveDown) {
@@ -423,7 +423,7 @@ public class PlayerPosition : MonoBehaviour {
 						CollisionOnPiece(piece);
 					}
 				} else {
-					CollisionOnObject2(obj, piece);
+					CollisionOnObjectAndPiece(obj, piece);
 					// With speed zeroed, the step CollisionOnPiece computes has length zero, so it
 					// only re-seats the player beside the rope; speed is then restored.
 					float locSpeed = speed;
@@ -828,29 +828,29 @@ public class PlayerPosition : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Slides along object1 when climbing while setting rope or when GottaSlideToBackOnObject2
+	/// Slides along obj when climbing while setting rope or when GottaSlideToBackOnObjectAndPiece
 	/// agrees; otherwise only marks the step stopped and leaves positioning to the CollisionOnPiece
 	/// call that follows in Move.
 	/// </summary>
-	private void CollisionOnObject2(GameObject object1, GameObject object2) {
+	private void CollisionOnObjectAndPiece(GameObject obj, GameObject piece) {
 		isWallOrObjectCollision = true;
 
-		if(canSlide && ((isSettingRope && !isFalling) || GottaSlideToBackOnObject2(object1, object2))) {
-			SlideAgainstObject(object1);
+		if(canSlide && ((isSettingRope && !isFalling) || GottaSlideToBackOnObjectAndPiece(obj, piece))) {
+			SlideAgainstObject(obj);
 		} else {
 			isStoppedCollision = true;
 		}
 	}
 
 	/// <summary>
-	/// Compares the sign of the rope slope at object2 with the gravity component for the corner
-	/// region of object1 the player is in; face regions, None, a zero slope or a zero gravity
+	/// Compares the sign of the rope slope at piece with the gravity component for the corner
+	/// region of obj the player is in; face regions, None, a zero slope or a zero gravity
 	/// component give false. Example: at LeftTop with a positive slope and gravity.y below 0 it
 	/// returns true.
 	/// </summary>
-	private bool GottaSlideToBackOnObject2(GameObject object1, GameObject object2) {
-		float alpha = Common.LinearFunction(object2);
-		switch(Common.PositionToObject(transform.position, object1)) {
+	private bool GottaSlideToBackOnObjectAndPiece(GameObject obj, GameObject piece) {
+		float alpha = Common.LinearFunction(piece);
+		switch(Common.PositionToObject(transform.position, obj)) {
 			case Common.PositionType.LeftTop:
 			case Common.PositionType.LeftBottom:
 				if((alpha > 0 && Physics.gravity.y < 0) || (alpha < 0 && Physics.gravity.y > 0)) {
