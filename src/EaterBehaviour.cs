@@ -44,8 +44,8 @@ public class EaterBehaviour:MonoBehaviour
 	[SerializeField]
 	private float _timeBetweenEating=2;
 	private bool isParameterChanged;
-	private float _timer;
-	private float timer;
+	private float eatingTimer;
+	private float turnBackTimer;
 	private GameObject ieDestroyFxInst;
 	void Start()
 	{
@@ -81,14 +81,14 @@ public class EaterBehaviour:MonoBehaviour
             MenuBehaviour.Instance.GetSoundManager().PlayCrushedObject();
             return;
 		}
-		if(timer>0){
-			timer-=Time.deltaTime;
+		if(turnBackTimer>0){
+			turnBackTimer-=Time.deltaTime;
 		}
         
 		if(!CanMove&&!saphirToEat.active)
 		{
 			CanMove=true;
-			_timer=_timeBetweenEating;
+			eatingTimer=_timeBetweenEating;
 		}
 		if(CanMove)
 				speed = speed + 2 * (speedmax - speed) * Time.deltaTime;
@@ -107,7 +107,7 @@ public class EaterBehaviour:MonoBehaviour
 		else{		
 			MoveOnObject(currentObject);
 			posOnObject=PositionOnObject();	
-            isChangingObject=timer<=0 && CheckChangeObject();
+            isChangingObject=turnBackTimer<=0 && CheckChangeObject();
             if(_goBackOnWall&&isChangingObject)
             {
                 if (nextObject.tag == "Wall"||nextObject.tag=="Ground")
@@ -119,12 +119,12 @@ public class EaterBehaviour:MonoBehaviour
                     {
                         this.transform.localScale = new Vector3(-1.0f * this.transform.localScale.x, this.transform.localScale.y, this.transform.localScale.z);
                     }
-                    timer = 0.1f;
+                    turnBackTimer = 0.1f;
                 }
             }
 		}
-		if(_timer>0)
-			_timer-=Time.deltaTime;
+		if(eatingTimer>0)
+			eatingTimer-=Time.deltaTime;
 	}
 	void CheckChangeParameters(){
 		if(!isParameterChanged&&DiamondCollision.Instance.GetIsCollidedPlayer()){
@@ -768,14 +768,14 @@ public class EaterBehaviour:MonoBehaviour
 	{
 		if(CanMove)
 		{
-			if(col.tag=="Saphir" && _timer<=0)
+			if(col.tag=="Saphir" && eatingTimer<=0)
 			{
 				StartCoroutine(EatingCoroutine(col));
 			}
 		}
 	}
 	IEnumerator EatingCoroutine(Collider col){
-		while(_timer>0)
+		while(eatingTimer>0)
 			yield return null;
 		CanMove=false;
 		col.gameObject.layer=9;
