@@ -25,7 +25,7 @@ public class PlayerAnimManager : MonoBehaviour {
 	private bool isCollidingGhost;
 	private bool pauseGame;
 	private bool isDead;
-	private bool isCrushed;
+	private bool isCrashed;
 	private bool isCaughtSaphir;
 	private bool isCaughtDiamond;
 	private float timer;
@@ -54,7 +54,7 @@ public class PlayerAnimManager : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (isDead) {
-			if (isCrushed) {
+			if (isCrashed) {
 				if (packedSprite.CurAnimIndex != 5){
 					packedSprite.PlayAnim(5);
 					packedSprite.UnpauseAnim();
@@ -210,7 +210,7 @@ public class PlayerAnimManager : MonoBehaviour {
 	}
 	
 	public void IsCrashedON () {
-		isCrushed = true;
+		isCrashed = true;
 	}
 	
 	public void IsCaughtSaphirON () {

@@ -302,7 +302,7 @@ public class LevelTests : GameTest
 		Launch(Scenes.Level1);
 		Wait(14);
 		Assert.True(PlayerBehaviour.Instance.GetIsDead());
-		Assert.True(PlayerFall.Instance.enabled || Field<bool>(PlayerAnimManager.Instance, "isCrushed"));
+		Assert.True(PlayerFall.Instance.enabled || Field<bool>(PlayerAnimManager.Instance, "isCrashed"));
 		Assert.False(Find("RopeManager").GetComponent<LineRenderer>().enabled);
 		Assert.Equal("FailedLevelRope", Current("Pause Manager").name);
 		Assert.Equal("ROPE ACCIDENT", Text("FailedLevelText"));
