@@ -64,7 +64,7 @@ public class GravityController : MonoBehaviour
 		if(Time.timeScale > 1e-5f)
 		{
 			UpwindChecking();
-			GetGravity();
+			UpdateGravity();
 			
 			float gr = Common.CalculatePositiveAngle(Vector3.zero, gravity);
 			
@@ -72,7 +72,7 @@ public class GravityController : MonoBehaviour
 			
 			if (timer != null)
 			{
-				SetTimergravityAngle(gr);
+				SetTimerGravityAngle(gr);
 			}
 		
 			SetPlayerGravityAngle();
@@ -91,7 +91,7 @@ public class GravityController : MonoBehaviour
 		}
 	}
 
-	private void GetGravity()
+	private void UpdateGravity()
 	{
 		if (AndroidGravity.Instance.enabled)
 		{
@@ -127,7 +127,7 @@ public class GravityController : MonoBehaviour
 		PlayerPosition.Instance.SetGravityAngle(Common.CalculatePositiveAngle(Vector3.zero, gravity));
 	}
 	
-	private void SetTimergravityAngle(float gr)
+	private void SetTimerGravityAngle(float gr)
 	{
 		TimerManager.Instance.SetGravityAngle(gr);
 	}

@@ -19,7 +19,7 @@ public class ScreenRotation : MonoBehaviour
 	private const float DIV_180_PI = 180 / Mathf.PI;
 	private static ScreenRotation instance = null;
 	private Vector3 screenCenter;
-	private Vector2 mousePositionOfScreenCenter;
+	private Vector2 mousePosition;
 	private float angle;
 	private float gravityOnY = -20.0f;
 	private Vector3 gravity = new Vector3(0, -10, 0);
@@ -46,9 +46,9 @@ public class ScreenRotation : MonoBehaviour
 	
 	void LateUpdate ()
 	{
-		mousePositionOfScreenCenter = Input.mousePosition;
+		mousePosition = Input.mousePosition;
 		
-		angle = Common.CalculatePositiveAngle(screenCenter, mousePositionOfScreenCenter);
+		angle = Common.CalculatePositiveAngle(screenCenter, mousePosition);
 		angle = -1* angle + PI_2;
 		
 		if(Input.GetKey(KeyCode.LeftControl))
@@ -65,9 +65,9 @@ public class ScreenRotation : MonoBehaviour
 
 	private void Gravity()
 	{
-		if( mousePositionOfScreenCenter.x == screenCenter.x)
+		if( mousePosition.x == screenCenter.x)
 		{
-			if(mousePositionOfScreenCenter.y > screenCenter.y)
+			if(mousePosition.y > screenCenter.y)
 			{
 				SetGravity(0.0f, -1*gravityOnY);
 			}
@@ -76,9 +76,9 @@ public class ScreenRotation : MonoBehaviour
 				SetGravity(0.0f, gravityOnY);
 			}
 		}
-		else if(mousePositionOfScreenCenter.y == screenCenter.y)
+		else if(mousePosition.y == screenCenter.y)
 		{
-			if(mousePositionOfScreenCenter.x > screenCenter.x)
+			if(mousePosition.x > screenCenter.x)
 			{
 				SetGravity(gravityOnY, 0.0f);
 			}
