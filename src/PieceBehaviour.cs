@@ -151,12 +151,12 @@ public class PieceBehaviour : MonoBehaviour
 							case "Ghost":
 								break;
 							default:
-								Common.PositionType ii = Common.PositionToObject (transform.position, nearForOverlap[i].gameObject) ;
-								Common.PositionType jj = Common.PositionToObject (transform.position, nearForOverlap[j].gameObject);
-								if ( ((ii == Common.PositionType.TopLeft || ii == Common.PositionType.TopRight) && (jj == Common.PositionType.BottomLeft || jj == Common.PositionType.BottomRight))
-									|| ((ii == Common.PositionType.BottomLeft || ii == Common.PositionType.BottomRight) && (jj == Common.PositionType.TopLeft || jj == Common.PositionType.TopRight))
-									|| ((ii == Common.PositionType.LeftTop || ii == Common.PositionType.LeftBottom) && (jj == Common.PositionType.RightTop || jj == Common.PositionType.RightBottom))
-									|| ((ii == Common.PositionType.RightTop || ii == Common.PositionType.RightBottom) && (jj == Common.PositionType.LeftTop || jj == Common.PositionType.LeftBottom))
+								Common.PositionType posI = Common.PositionToObject (transform.position, nearForOverlap[i].gameObject) ;
+								Common.PositionType posJ = Common.PositionToObject (transform.position, nearForOverlap[j].gameObject);
+								if ( ((posI == Common.PositionType.TopLeft || posI == Common.PositionType.TopRight) && (posJ == Common.PositionType.BottomLeft || posJ == Common.PositionType.BottomRight))
+									|| ((posI == Common.PositionType.BottomLeft || posI == Common.PositionType.BottomRight) && (posJ == Common.PositionType.TopLeft || posJ == Common.PositionType.TopRight))
+									|| ((posI == Common.PositionType.LeftTop || posI == Common.PositionType.LeftBottom) && (posJ == Common.PositionType.RightTop || posJ == Common.PositionType.RightBottom))
+									|| ((posI == Common.PositionType.RightTop || posI == Common.PositionType.RightBottom) && (posJ == Common.PositionType.LeftTop || posJ == Common.PositionType.LeftBottom))
 									)
 								{
 									return true;
@@ -182,11 +182,11 @@ public class PieceBehaviour : MonoBehaviour
                 objectCol = col.collider; // prendre le point exact
 				for (int i=RopeManager.pieces.IndexOf(PivotsManager.pivots[PivotsManager.pivots.Count-1]); i<RopeManager.pieces.IndexOf(gameObject); i++)
 				{
-					GameObject pp = (GameObject)RopeManager.pieces[i];
-					pp.GetComponent<PieceBehaviour>().SetIsActive(false);
-					if(!pp.rigidbody.isKinematic)
+					GameObject piece = (GameObject)RopeManager.pieces[i];
+					piece.GetComponent<PieceBehaviour>().SetIsActive(false);
+					if(!piece.rigidbody.isKinematic)
 					{
-						pp.GetComponent<PieceBehaviour>().enabled = false;
+						piece.GetComponent<PieceBehaviour>().enabled = false;
 					}
 				}
 				SetIsActive(false);
